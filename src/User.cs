@@ -396,7 +396,7 @@ public class User : AbstractPlayer {
 					
 					// The server boost replaces the local one when CompareItem reports Equal or
 					// Mayor, otherwise the local boost is kept.
-					if(BoostDiff == BoostLevelDifferent.Equal || BoostDiff == BoostLevelDifferent.Mayor){
+					if(BoostDiff == BoostLevelDifferent.Equals || BoostDiff == BoostLevelDifferent.Mayor){
 						Core.Instance.utente.listaBoost.Remove(boostEqual);
 						Core.Instance.utente.listaBoost.Add(boostObj);
 					}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Contact begun or ended, as CollisionDetection reports it.
+/// </summary>
+public enum CollisionType {
+	Enter,
+	Exit
+}

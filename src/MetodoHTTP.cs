@@ -1,0 +1,7 @@
+/// <summary>
+/// HTTP method of a request to the game server.
+/// </summary>
+public enum MetodoHTTP {
+	GET,
+	POST
+}

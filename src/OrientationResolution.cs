@@ -1,0 +1,7 @@
+/// <summary>
+/// Screen orientation whose ratio tables are read.
+/// </summary>
+public enum OrientationResolution {
+	Vertical,
+	Horizontal
+}
