@@ -394,7 +394,7 @@ public class User : AbstractPlayer {
 				}else{
 					BoostLevelDifferent BoostDiff = Core.Instance.utente.listaBoost.CompareItem(boostObj, boostEqual);
 					
-					// The server boost replaces the local one when CompareItem reports Equal or
+					// The server boost replaces the local one when CompareItem reports Equals or
 					// Mayor, otherwise the local boost is kept.
 					if(BoostDiff == BoostLevelDifferent.Equals || BoostDiff == BoostLevelDifferent.Mayor){
 						Core.Instance.utente.listaBoost.Remove(boostEqual);
