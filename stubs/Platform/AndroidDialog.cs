@@ -10,7 +10,7 @@ public class AndroidDialog {
 
 	public event Action<AndroidDialogResult> OnComplete;
 
-	string[] answers;   // the answer words this pop-up takes; null = any (closes it)
+	string[] answers;   // the answer words this pop-up takes; none = any word closes it
 
 	protected void Show(string title, string message, string buttons, params string[] answers) {
 		this.answers = answers;
@@ -32,12 +32,12 @@ public class AndroidDialog {
 			return false;
 		AndroidDialog d = open[open.Count - 1];
 		string word = (result ?? "").Trim().ToLowerInvariant();
-		if (d.answers != null && Array.IndexOf(d.answers, word) < 0) {
+		if (d.answers.Length > 0 && Array.IndexOf(d.answers, word) < 0) {
 			Engine.Print("dialog: answer " + string.Join(" or ", d.answers));
 			return true;
 		}
 		open.Remove(d);
-		AndroidDialogResult r = d.answers == null ? AndroidDialogResult.CLOSED : Enum.Parse<AndroidDialogResult>(word.ToUpperInvariant());
+		AndroidDialogResult r = d.answers.Length == 0 ? AndroidDialogResult.CLOSED : Enum.Parse<AndroidDialogResult>(word.ToUpperInvariant());
 		d.Answered(r);
 		Engine.Later(() => d.OnComplete?.Invoke(r));
 		return true;

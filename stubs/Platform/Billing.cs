@@ -25,7 +25,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	public void purchase(string sku) {
 		bool paid = inventory.bought.Contains(sku);
 		Engine.Print("billing: purchase " + sku + (paid ? ": paid" : ": not paid"));
-		BillingResult r = paid ? new BillingResult(0, "Purchase successful.", sku) : new BillingResult(1, "User canceled.", sku);
+		BillingResult r = paid ? new BillingResult(0, "Purchase successful.", sku) : new BillingResult(1, "Purchase not paid.", sku);
 		Engine.Later(() => ActionProductPurchased?.Invoke(r));
 	}
 

@@ -56,6 +56,12 @@ public static class FB {
 		Answer(callback, new FBResult(Json.Serialize(new Dictionary<string, object> { { "request", (++posts).ToString() }, { "to", ids } })));
 	}
 
+	// Logs out and restarts the post and request ids (tests call it between tests).
+	public static void Reset() {
+		posts = 0;
+		SPFacebook.Reset();
+	}
+
 	internal static void Answer(Facebook.FacebookDelegate callback, FBResult result) {
 		if (callback != null)
 			Engine.Later(() => callback(result));

@@ -284,6 +284,7 @@ namespace UnityEngine
 
 		internal static void RefreshComponent(Component c)
 		{
+			if (c is Collider2D col) Physics2D.Drop(col);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null || mb.m_Destroyed) return;
 			bool on = Live(mb.m_GameObject);

@@ -116,6 +116,14 @@ namespace UnityEngine
 			foreach (Contact c in stayed) Send(c, c.trigger ? "OnTriggerStay2D" : "OnCollisionStay2D");
 		}
 
+		// a disabled collider or a deactivated object drops its contacts silently
+		internal static void Drop(Collider2D c)
+		{
+			if (Usable(c)) return;
+			foreach (KeyValuePair<long, Contact> pair in new List<KeyValuePair<long, Contact>>(contacts))
+				if (pair.Value.a == c || pair.Value.b == c) contacts.Remove(pair.Key);
+		}
+
 		static bool Usable(Collider2D c)
 		{
 			return !c.m_Destroyed && c.enabled && !c.gameObject.m_Prefab && !c.gameObject.m_Asleep && c.gameObject.activeInHierarchy;
