@@ -5,7 +5,7 @@ using static Ui;
 
 public static class GameplayScene {
 	// Units are the UI root's pixels (the root scales them to 2 world units per screen height); the game panel and the
-	// background have scale 1, positions are where a widget's bottom-centre sits, colliders are placed around them.
+	// background have scale 1. Each collider sits where the scripts need the contact (the player's position is its feet).
 	public static void Build() {
 		ScreenSize screen = ResolutionData.Instance.mainScreen;
 		int h = screen != null ? screen.height : 1920;
@@ -14,6 +14,10 @@ public static class GameplayScene {
 		// Made first so that it wakes first: every gameplay script reads Core.Instance.manager in its Awake.
 		GameplayManager m = Obj("GameplayManager").AddComponent<GameplayManager>();
 		GameObject root = ManagerBase(m, "backToStart");
+		// No side menus or Facebook lantern during a run (the pause screen has home and audio).
+		m.impostazionibtn.SetActive(false);
+		m.menu.SetActive(false);
+		m.lanternaFb.gameObject.SetActive(false);
 		m.prezzoVitaExtra = 300;
 		m.prezzoCannone = new List<int> { 150, 300, 450 };
 		m.LunghezzaPattern = new List<int> { 3, 15, 20 };
@@ -27,11 +31,12 @@ public static class GameplayScene {
 		GameObject anchor = Obj("ScoreAnchor", m.background);
 		m.scoreObjectPosition = anchor.transform;
 
-		// The base the player first drops onto: its collider is a 100 high slab whose top is 20 above the screen bottom.
+		// The base the player first drops onto: its collider is a 100 high slab whose top is 40 above the screen bottom
+		// (a fall from the jump's top at 60 crosses it one frame before it would reach the ObjectDisabler).
 		GameObject floor = At(Obj("Base", m.background), 0, bottom);
 		floor.tag = "Base";
 		floor.AddComponent<UITexture>().mainTexture = m.immaginiBG[0];
-		Box(floor, 1728, 100, -30, false);
+		Box(floor, 1728, 100, -10, false);
 		BackgroundPrefab floorTile = floor.AddComponent<BackgroundPrefab>();
 		floorTile.Tipo = BackgroundType.Divisore;
 		floorTile.immagine = m.immaginiBG[0];

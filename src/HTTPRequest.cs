@@ -44,7 +44,9 @@ public class HTTPRequest : MonoBehaviour {
 	
 	/// <summary>
 	/// Sends api + query to the server. callback always gets the answer (status 1000 and an empty
-	/// text when none came, and then error(true) is called first). The last flag has no use here.
+	/// text when none came); error(true) is called first when the server answered with a server
+	/// error (5xx): the callers handle 1000 themselves (DailyBonus offers a retry). The last flag has
+	/// no use here.
 	/// </summary>
 	public void Send(string api, MetodoHTTP metodo, byte[] data, string query, HttpRequest callback, ErrorServer error, bool flag = true){
 		StartCoroutine(Request(ServerURL + api + query, metodo, data, callback, error));
@@ -62,7 +64,7 @@ public class HTTPRequest : MonoBehaviour {
 		while(!task.IsCompleted)
 			yield return null;
 		BSResponse response = task.Result;
-		if(response.Status == BSResponse.NoAnswer && error != null)
+		if(response.Status >= 500 && response.Status != BSResponse.NoAnswer && error != null)
 			error(true);
 		if(callback != null)
 			callback(response);

@@ -1,0 +1,221 @@
+// The online jobs, each through the game's start and the typed commands, with the game server on loopback.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Net.WebSockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using MiniJSON;
+using UnityEngine;
+using Xunit;
+
+[Collection(Harness.Name)]
+public class OnlineTests : Harness {
+	const string Me = "100000000000001", Marco = "100000000000002", Giulia = "100000000000003";
+	const string Friends = "[{\"FBID\":\"" + Marco + "\",\"Username\":\"Marco Bianchi\",\"Score\":250,\"Friends\":[\"" + Me + "\"]}," +
+		"{\"FBID\":\"" + Giulia + "\",\"Username\":\"Giulia Verdi\",\"Score\":500,\"Friends\":[\"" + Me + "\"]}]";
+	static readonly HttpClient http = new HttpClient();
+
+	// What another phone (or a probe) gets from the server: the answer's JSON object.
+	static Dictionary<string, object> Api(string call, string body = null) {
+		HttpResponseMessage r = body == null ? http.GetAsync(Url + call).Result
+			: http.PostAsync(Url + call, new StringContent(body, Encoding.UTF8, "application/json")).Result;
+		return Json.Deserialize(r.Content.ReadAsStringAsync().Result) as Dictionary<string, object>;
+	}
+
+	static List<Dictionary<string, object>> ChallengesOf(string fbid) {
+		return ((List<object>)Api("challenges?FBID=" + fbid)["Challenges"]).Cast<Dictionary<string, object>>().ToList();
+	}
+
+	[Fact]
+	public void StartUpOnlineRegistersTheUserSendsInstalledFriendsAndReadsTheDailyEntry() {
+		Begin(online: true, seed: Friends);
+		Assert.True(InScene("Start"));
+		Assert.Equal("http://pictures.example/" + Me + ".png", Api("User?FBID=" + Me)["Avatar"]);
+		Assert.Equal(Api("User?FBID=" + Me)["JuSAPIUserID"], Core.Instance.utente.IDJusAPI);
+		// Only the friend who has the game installed is sent, though the server knows both.
+		Assert.Equal(new[] { Marco }, ChallengesOf(Me).Select(c => c["FBID"]));
+		Assert.Equal(1, Core.Instance.utente.bonusConsecutiveDays);
+		Assert.Equal(50, Core.Instance.utente.bonusReward);
+		Assert.True(RunUntil(() => Obj("DailyBonus").activeSelf));
+		Assert.Equal("50", Obj("awardLabel").GetComponent<UILabel>().text);
+		// The entry was read for the phone's Google Play account.
+		Assert.Equal(50L, Api("reward", "{\"IDSocial\":0,\"IDUserSocial\":\"g04711223344556677889\"}")["Reward"]);
+	}
+
+	[Fact]
+	public void RankingOnlineShowsTheServersRowsAndTheFriendOvertaken() {
+		Begin(online: true, seed: Friends);
+		Assert.True(InScene("Start"));
+		// Coins for the cannon, which launches the player far up; falling back past the cups ends the run.
+		Core.Instance.utente.money = 1000;
+		Run("click btnPartitaSingola");
+		Assert.True(InScene("Gameplay"));
+		Run("click tutorial", "click cannonButton", "tilt 1");
+		Assert.True(RunUntil(() => Find<GameplayManager>().menuExtraLife.activeSelf, 20, 0));
+		Engine.Log.Clear();
+		Run("click btnNoExtraLife");
+		Assert.True(InScene("Classifica"));
+		Assert.True(RunUntil(() => Obj("PopupAmicoSuperato").activeSelf));
+		Assert.True(Printed("sound: friend_beaten"));
+		RankingManager m = Find<RankingManager>();
+		Assert.Equal(new[] { "Anna Rossi", "Marco Bianchi" }, m.ranks.Take(2).Select(r => r.lblname.text));
+		Assert.Equal("250", m.ranks[1].score.text);
+		Assert.False(m.ranks[2].lblname.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ChallengeCreatedFromTheServersListIsPlayedAndItsScoreReported() {
+		Begin(online: true, seed: Friends);
+		Assert.True(InScene("Start"));
+		Core.Instance.utente.money = 1000;   // for the cannon, as above
+		Run("click btnSfidaAmico");
+		Assert.True(InScene("Challenge"));
+		Assert.True(RunUntil(() => Obj("btnSfida") != null));
+		Assert.Equal("Marco B.", Obj("username").GetComponent<UILabel>().text);
+		Run("click btnSfida");
+		Assert.Equal("Send a challenge to Marco Bianchi", Obj("sfidalbl").GetComponent<UILabel>().text);
+		Run("click confermaSfida");
+		Assert.True(InScene("Gameplay"));
+		Dictionary<string, object> received = ChallengesOf(Marco).Single();
+		Assert.Equal(new object[] { Me, "pending", "challenged" }, new[] { received["FBID"], received["Status"], received["Role"] });
+		Run("click tutorial", "click cannonButton", "tilt 1");
+		Assert.True(RunUntil(() => Find<GameplayManager>().menuExtraLife.activeSelf, 20, 0));
+		Run("click btnNoExtraLife");
+		Assert.True(InScene("Classifica"));
+		Assert.True(RunUntil(() => Convert.ToInt32(ChallengesOf(Marco).Single()["OpponentScore"]) > 0));
+		Assert.Equal(Core.Instance.utente.Score, Convert.ToInt32(ChallengesOf(Marco).Single()["OpponentScore"]));
+	}
+
+	[Fact]
+	public void ChallengeReceivedIsAcceptedStartedAndItsPrizeCollected() {
+		Begin(online: true, seed: Friends);
+		Assert.True(InScene("Start"));
+		string id = (string)Api("newChallenge", "{\"ChallengerFBID\":\"" + Marco + "\",\"ChallengedFBID\":\"" + Me + "\"}")["ChallengeID"];
+		Run("click btnSfidaAmico");
+		Assert.True(InScene("Challenge"));
+		Assert.True(RunUntil(() => Obj("btnAccetta") != null && Obj("btnAccetta").activeInHierarchy));
+		Run("click btnAccetta");
+		Assert.True(RunUntil(() => Obj("corri").activeSelf));
+		Assert.Equal("accepted", ChallengesOf(Me).Single()["Status"]);
+		Run("click btnCorri");
+		Assert.True(InScene("Gameplay"));
+		Assert.Equal("ongoing", ChallengesOf(Me).Single()["Status"]);
+		// Both runs end (each phone reports its own score), then the list is opened again.
+		Api("updateChallenge", "{\"ChallengeID\":\"" + id + "\",\"ChallengerScore\":300}");
+		Api("updateChallenge", "{\"ChallengeID\":\"" + id + "\",\"ChallengedScore\":700}");
+		Run("load Challenge");
+		Assert.True(RunUntil(() => Obj("riscatta") != null && Obj("riscatta").activeInHierarchy));
+		Assert.Equal("Victory!", Obj("tChallStatus").GetComponent<UILabel>().text);
+		int money = Core.Instance.utente.money;
+		Run("click riscatta");
+		Assert.True(RunUntil(() => Core.Instance.utente.money == money + 100));
+		Assert.True(RunUntil(() => Obj("pending").activeSelf));
+		Assert.Equal(-1L, ChallengesOf(Me).Single()["Prize"]);
+	}
+
+	// Another phone of the same account uploads a newer save (more coins, the magnet at level 2, a second character);
+	// the next launch finds the two saves different and asks which to keep.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void CloudSaveConflictOpensTheOverwriteDialogAndKeepsTheChosenSave(bool keepLocal) {
+		Begin(online: true);
+		Assert.True(InScene("Start"));
+		Dictionary<string, object> other = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(DataFile("filelog.dat")));
+		other["Money"] = 777;
+		other["Iter"] = "99";
+		((List<object>)other["Boosts"]).Add(new Dictionary<string, object> { ["ID"] = 1, ["Name"] = "magnet", ["IconName"] = "calamita", ["LevelUnlocked"] = 2 });
+		((List<object>)other["Characters"]).Add(new Dictionary<string, object> { ["ID"] = 2, ["Name"] = "sushi_ninja", ["IconName"] = "sushi_ninja" });
+		Assert.Null(Api("FileLog", Json.Serialize(other)));
+		Restart();
+		Assert.True(RunUntil(() => Obj("OverwriteDialog") != null && Obj("OverwriteDialog").activeSelf));
+		Assert.Equal(new[] { "0", "777", "Lvl. 0", "Lvl. 2" }, new[] { "LCoin", "RCoin", "LMagnet", "RMagnet" }.Select(n => Obj(n).GetComponent<UILabel>().text));
+		Run(keepLocal ? "click btnKeepLocal" : "click btnKeepServer");
+		Assert.True(InScene("Start"));
+		User u = Core.Instance.utente;
+		if (keepLocal) {
+			Dictionary<string, object> kept = Api("FileLog", "{\"FBID\":\"" + Me + "\"}");
+			Assert.Equal(0L, kept["Money"]);
+			Assert.True(int.Parse((string)kept["Iter"]) > 99);
+		} else {
+			Assert.Equal(777, u.money);
+			Assert.Equal(2, u.listaBoost.getLevelByTipoBoost(TipoBoost.Magnete));
+			Assert.Equal(new[] { "sushi_normale", "sushi_ninja" }, u.listaCharacter.Select(c => c.name));
+		}
+	}
+
+	// The examples call fixed hosts on the internet; the proxy on loopback answers for them.
+	[Fact]
+	public void HttpExamplesThroughALoopbackProxyAndTheViewportRect() {
+		Begin(start: false);
+		TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+		proxy.Start();
+		Background(() => {
+			for (TcpClient c; (c = proxy.AcceptTcpClient()) != null; )
+				Background(() => Answer(c));
+		});
+		IWebProxy before = HttpClient.DefaultProxy;
+		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port + "/");
+		try {
+			Run("load Examples");
+			Assert.True(RunUntil(() => Printed("Stream has finished") && Printed("Success") && Printed("Reply came from server -> Goodbye")));
+		} finally {
+			HttpClient.DefaultProxy = before;
+			proxy.Stop();
+		}
+		Assert.Equal("earth", Engine.Log[Engine.Log.IndexOf("Success") + 1]);
+		Assert.Equal(new[] { "Hello", "Hello again!", "Goodbye" }, Engine.Log.Where(l => l.StartsWith("Reply came from server -> ")).Select(l => l.Substring(26)));
+		Camera view = Obj("Viewport Camera").GetComponent<Camera>();
+		Assert.Equal(new Rect(0.25f, 0.25f, 0.5f, 0.5f), view.rect);
+		Assert.Equal(0.5f, view.orthographicSize, 3);
+	}
+
+	// A proxied GET: the big picture is answered at once, the stream is cut short; a websocket (CONNECT, then the upgrade) echoes.
+	static void Answer(TcpClient client) {
+		using (client) {
+			NetworkStream s = client.GetStream();
+			string head = Head(s);
+			if (head.StartsWith("CONNECT ")) {
+				Write(s, "HTTP/1.1 200 Connection established\r\n\r\n");
+				head = Head(s);
+			}
+			if (head.Contains("Sec-WebSocket-Key")) {
+				string key = head.Split("\r\n").First(l => l.StartsWith("Sec-WebSocket-Key:")).Substring(18).Trim();
+				string accept = Convert.ToBase64String(SHA1.HashData(Encoding.ASCII.GetBytes(key + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+				Write(s, "HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept + "\r\n\r\n");
+				WebSocket ws = WebSocket.CreateFromStream(s, true, null, TimeSpan.FromMinutes(1));
+				byte[] buffer = new byte[1024];
+				for (WebSocketReceiveResult r; (r = ws.ReceiveAsync(buffer, default).Result).MessageType == WebSocketMessageType.Text; )
+					ws.SendAsync(new ArraySegment<byte>(buffer, 0, r.Count), WebSocketMessageType.Text, true, default).Wait();
+			} else if (head.Contains("earth-huge.png"))
+				Write(s, "HTTP/1.1 200 OK\r\nContent-Length: 5\r\n\r\nearth");
+			else
+				Write(s, "HTTP/1.1 200 OK\r\nContent-Length: 1000\r\n\r\ntick");
+		}
+	}
+
+	static void Background(ThreadStart body) {
+		new Thread(() => { try { body(); } catch (Exception) { } }) { IsBackground = true }.Start();
+	}
+
+	static string Head(Stream s) {
+		StringBuilder b = new StringBuilder();
+		while (!b.ToString().EndsWith("\r\n\r\n")) {
+			int c = s.ReadByte();
+			if (c < 0) break;
+			b.Append((char)c);
+		}
+		return b.ToString();
+	}
+
+	static void Write(Stream s, string text) {
+		byte[] bytes = Encoding.ASCII.GetBytes(text);
+		s.Write(bytes, 0, bytes.Length);
+	}
+}
