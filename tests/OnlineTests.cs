@@ -157,8 +157,10 @@ public class OnlineTests : Harness {
 		TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
 		proxy.Start();
 		Background(() => {
-			for (TcpClient c; (c = proxy.AcceptTcpClient()) != null; )
+			while (true) {
+				TcpClient c = proxy.AcceptTcpClient();
 				Background(() => Answer(c));
+			}
 		});
 		IWebProxy before = HttpClient.DefaultProxy;
 		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port + "/");
