@@ -2,8 +2,8 @@
 using UnityEngine;
 
 public class TweenAlpha : MonoBehaviour {
-	public float from = 1f;
-	public float to = 0f;
+	float from = 1f;
+	float to = 0f;
 	public float duration = 1f;
 
 	float factor;

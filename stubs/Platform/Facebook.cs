@@ -5,19 +5,17 @@ using MiniJSON;
 using UnityEngine;
 
 namespace Facebook {
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET }
 
 	public delegate void FacebookDelegate(FBResult result);
 }
 
 public class FBResult {
-	public FBResult(string text, string error = null) {
+	public FBResult(string text) {
 		Text = text;
-		Error = error;
 	}
 
 	public string Text { get; private set; }
-	public string Error { get; private set; }
 }
 
 public static class FB {
@@ -45,7 +43,7 @@ public static class FB {
 		string data = "", string title = "", Facebook.FacebookDelegate callback = null) {
 		Engine.Print("Facebook: request " + title + ": " + message);
 		if (!IsLoggedIn) {
-			Answer(callback, new FBResult("", "Not logged in."));
+			Answer(callback, new FBResult(""));
 			return;
 		}
 		List<object> ids = new List<object>();

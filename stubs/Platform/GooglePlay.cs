@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum GPConnectionState { STATE_UNCONFIGURED, STATE_CONNECTED, STATE_DISCONNECTED, STATE_CONNECTING }
+public enum GPConnectionState { STATE_CONNECTED, STATE_DISCONNECTED, STATE_CONNECTING }
 
 public class GooglePlayConnection : SA_Singleton<GooglePlayConnection> {
 	public static event Action<GooglePlayConnectionResult> ActionConnectionResultReceived;
@@ -49,7 +49,6 @@ public class GooglePlayerTemplate {
 }
 
 public class GPLeaderBoard {
-	public string id;
 }
 
 // Achievements and scores need a signed-in player; without one they are dropped.
@@ -80,7 +79,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager> {
 	}
 
 	public GPLeaderBoard GetLeaderBoard(string id) {
-		return best.ContainsKey(id) ? new GPLeaderBoard { id = id } : null;
+		return best.ContainsKey(id) ? new GPLeaderBoard() : null;
 	}
 
 	public void showLeaderBoardById(string id) {

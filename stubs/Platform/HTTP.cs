@@ -14,8 +14,8 @@ using UnityEngine;
 
 namespace HTTP {
 	public class Request {
-		public string method;
-		public Uri uri;
+		string method;
+		Uri uri;
 		public bool acceptGzip = true;
 		public bool useCache = false;   // nothing is cached here
 		public float timeout = 0;       // seconds; 0 = none
@@ -49,7 +49,7 @@ namespace HTTP {
 					try {
 						using (HttpResponseMessage r = await client.SendAsync(message, timer.Token)) {
 							byte[] bytes = await r.Content.ReadAsByteArrayAsync(timer.Token);
-							answer = new Response((int)r.StatusCode, bytes);
+							answer = new Response(bytes);
 						}
 					} catch (OperationCanceledException) when (timer.IsCancellationRequested) {
 						throw new TimeoutException("The request timed out after " + timeout + " s.");
@@ -63,11 +63,9 @@ namespace HTTP {
 	}
 
 	public class Response {
-		public int status;
-		public byte[] bytes;
+		byte[] bytes;
 
-		public Response(int status, byte[] bytes) {
-			this.status = status;
+		public Response(byte[] bytes) {
 			this.bytes = bytes;
 		}
 

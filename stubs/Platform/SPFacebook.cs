@@ -28,7 +28,7 @@ public class SPFacebook : SA_Singleton<SPFacebook> {
 			Engine.Print(IsLoggedIn ? "Facebook: logged in as " + Device.Facebook["name"] : "Facebook: no account on this phone, login failed");
 			done(IsLoggedIn
 				? new FBResult("{\"is_logged_in\":true,\"user_id\":\"" + Device.Facebook["id"] + "\"}")
-				: new FBResult("{\"is_logged_in\":false}", "No Facebook account."));
+				: new FBResult("{\"is_logged_in\":false}"));
 		});
 	}
 
@@ -38,9 +38,9 @@ public class SPFacebook : SA_Singleton<SPFacebook> {
 		IsLoggedIn = false;
 	}
 
-	// "/me..." answers the account's JSON; anything else, or logged out, an empty text with an error.
+	// "/me..." answers the account's JSON; anything else, or logged out, an empty text.
 	public void API(string query, Facebook.HttpMethod method, Facebook.FacebookDelegate callback) {
 		bool me = IsLoggedIn && query.StartsWith("/me");
-		FB.Answer(callback, me ? new FBResult(Device.FacebookJson) : new FBResult("", IsLoggedIn ? "Unsupported query." : "Not logged in."));
+		FB.Answer(callback, me ? new FBResult(Device.FacebookJson) : new FBResult(""));
 	}
 }

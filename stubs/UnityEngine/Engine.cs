@@ -608,8 +608,6 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1f;
 		public static float deltaTime { get { return 0.02f * timeScale; } }
-		public static float fixedDeltaTime { get { return 0.02f; } }
-		public static float time { get { return (float)Engine.now; } }
 		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 	}
@@ -620,7 +618,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return Engine.keysNow.Contains(key); }
 	}
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Screen
 	{
@@ -660,7 +658,5 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Print(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
-		public static void LogError(object message) { Log(message); }
 	}
 }

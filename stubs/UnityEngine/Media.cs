@@ -45,10 +45,8 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, "s:") ?? defaultValue; }
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "i:"); return v == null ? defaultValue : int.Parse(v); }
-		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "f:"); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
 		public static void SetString(string key, string value) { Set(key, "s:", value ?? ""); }
 		public static void SetInt(string key, int value) { Set(key, "i:", value.ToString()); }
-		public static void SetFloat(string key, float value) { Set(key, "f:", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Engine.DataPath);
@@ -146,13 +144,11 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1f;
-		public bool isPlaying { get; private set; }
 		public void Play()
 		{
-			isPlaying = true;
-			Engine.Print("sound: " + (clip == null ? "none" : clip.name));
+			if (clip != null) Engine.Print("sound: " + clip.name);
 		}
-		public void Stop() { isPlaying = false; }
+		public void Stop() { }
 	}
 
 	public class Camera : Behaviour
@@ -164,16 +160,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				Camera any = null;
 				foreach (GameObject go in Engine.Objects())
 				{
-					if (!go.activeInHierarchy) continue;
 					Camera c = go.GetComponent<Camera>();
-					if (c == null || !c.enabled) continue;
-					if (go.tag == "MainCamera") return c;
-					if (any == null) any = c;
+					if (c != null && c.enabled && go.activeInHierarchy && go.tag == "MainCamera") return c;
 				}
-				return any;
+				return null;
 			}
 		}
 
@@ -196,42 +188,19 @@ namespace UnityEngine
 
 		readonly string url;
 		public string error { get; private set; }
-		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url)
 		{
 			this.url = url;
-			Task.Run(() => Fetch(postData, headers));
+			Task.Run(Fetch);
 		}
 
-		async Task Fetch(byte[] postData, Dictionary<string, string> headers)
+		async Task Fetch()
 		{
 			try
 			{
-				HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-				if (postData != null)
+				using (HttpResponseMessage response = await client.GetAsync(url))
 				{
-					request.Content = new ByteArrayContent(postData);
-					request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-				}
-				if (headers != null)
-					foreach (KeyValuePair<string, string> h in headers)
-						if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
-						{
-							request.Content.Headers.Remove(h.Key);
-							request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-						}
-				using (HttpResponseMessage response = await client.SendAsync(request))
-				{
-					Dictionary<string, string> got = new Dictionary<string, string>();
-					got["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
-						got[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers)
-						got[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					responseHeaders = got;
 					data = await response.Content.ReadAsByteArrayAsync();
 					if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
@@ -247,8 +216,6 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return done; } }
-		public byte[] bytes { get { return done ? data ?? new byte[0] : new byte[0]; } }
-		public string text { get { return done && data != null ? Encoding.UTF8.GetString(data) : ""; } }
 		public Texture2D texture
 		{
 			get

@@ -21,7 +21,6 @@ namespace UnityEngine
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return (object)o != null && !o.m_Destroyed; }
 		public override bool Equals(object o) { return base.Equals(o); }
 		public override int GetHashCode() { return m_Id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -45,7 +44,6 @@ namespace UnityEngine
 		internal bool m_Active = true, m_Prefab, m_Asleep, m_Keep;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -112,14 +110,12 @@ namespace UnityEngine
 		}
 
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, false, null); }
-		public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, true, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, true, value); }
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public class Component : Object
 	{
@@ -128,15 +124,11 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.m_Transform; } }
 		public override string name { get { return m_GameObject != null ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+		public string tag { get { return m_GameObject.tag; } }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public Collider2D collider2D { get { return m_GameObject.collider2D; } }
-		public Collider collider { get { return m_GameObject.collider; } }
 		public Camera camera { get { return m_GameObject.GetComponent<Camera>(); } }
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component

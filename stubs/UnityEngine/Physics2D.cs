@@ -39,12 +39,11 @@ namespace UnityEngine
 	public class CircleCollider2D : Collider2D
 	{
 		public float radius = 0.5f;
-		public Vector2 center;
 
 		internal override void Bounds(out Vector2 min, out Vector2 max)
 		{
 			Vector3 scale = transform.lossyScale;
-			Vector2 c = transform.position + Vector3.Scale(scale, center);
+			Vector2 c = transform.position;
 			float r = radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
 			min = c - new Vector2(r, r);
 			max = c + new Vector2(r, r);
@@ -54,11 +53,9 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public GameObject gameObject { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Transform transform { get { return gameObject.transform; } }
 	}
 
-	public static class Physics2D
+	internal static class Physics2D
 	{
 		internal static List<Collider2D> colliders = new List<Collider2D>();
 		static Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
@@ -143,8 +140,8 @@ namespace UnityEngine
 			}
 			else
 			{
-				Deliver(c.a.gameObject, message, new Collision2D { gameObject = c.b.gameObject, collider = c.b });
-				Deliver(c.b.gameObject, message, new Collision2D { gameObject = c.a.gameObject, collider = c.a });
+				Deliver(c.a.gameObject, message, new Collision2D { gameObject = c.b.gameObject });
+				Deliver(c.b.gameObject, message, new Collision2D { gameObject = c.a.gameObject });
 			}
 		}
 

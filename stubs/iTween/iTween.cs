@@ -4,7 +4,7 @@ using System.Collections;
 using UnityEngine;
 
 public class iTween : MonoBehaviour {
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	Hashtable args;
 	Vector3 from, to;
@@ -106,9 +106,7 @@ public class iTween : MonoBehaviour {
 			case "linear": return start + d * p;
 			case "easeinquad": return start + d * p * p;
 			case "easeoutquad": return start - d * p * (p - 2f);
-			case "easeinoutquad": p *= 2f; return p < 1f ? start + d / 2f * p * p : start - d / 2f * ((p - 1f) * (p - 3f) - 1f);
 			case "easeincubic": return start + d * p * p * p;
-			case "easeoutcubic": p -= 1f; return start + d * (p * p * p + 1f);
 			default: return start + d * (1f - (float)Math.Pow(2, -10 * p));
 		}
 	}
