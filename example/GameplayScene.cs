@@ -244,12 +244,4 @@ public static class GameplayScene {
 		box.isTrigger = trigger;
 		return box;
 	}
-
-	static void Sound(GameObject go, string clip) {
-		AudioButton sound = go.AddComponent<AudioButton>();
-		sound.Audio = Clip(clip);
-		sound.Volume = 1f;
-		sound.tipo = SoundType.OneShot;
-		sound.clipType = ClipType.Button;
-	}
 }

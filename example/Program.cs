@@ -15,10 +15,10 @@ public static class Host {
 	public static void Setup(string dataPath = null, string deviceFile = null) {
 		Engine.DataPath = dataPath ?? Path.Combine(AppContext.BaseDirectory, "data");
 		Directory.CreateDirectory(Engine.DataPath);
-		deviceFile = deviceFile ?? Environment.GetEnvironmentVariable("DEVICE_FILE");
-		if (string.IsNullOrEmpty(deviceFile))
-			deviceFile = Path.Combine(AppContext.BaseDirectory, "device.json");
-		Device.Load(deviceFile);
+		if (deviceFile != null)
+			Device.Load(deviceFile);
+		else
+			Device.Reset();
 		Engine.SetScreen(Device.ScreenWidth, Device.ScreenHeight);
 		SystemLanguage language;
 		Engine.SetLanguage(Enum.TryParse(Device.Language, out language) ? language : SystemLanguage.English);

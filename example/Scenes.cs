@@ -82,11 +82,7 @@ public static class Scenes {
 		m.dailyBonusController = bonus;
 
 		m.GSSerrandaOut = Sprite("GSSerrandaOut", root, "serranda").gameObject;
-		AudioButton shutter = m.GSSerrandaOut.AddComponent<AudioButton>();
-		shutter.Audio = Clip("shutter");
-		shutter.Volume = 1f;
-		shutter.tipo = SoundType.OneShot;
-		shutter.clipType = ClipType.Button;
+		Sound(m.GSSerrandaOut, "shutter");
 		Layout(root, 100);
 	}
 

@@ -30,15 +30,18 @@ public static class Ui {
 	// A button: sprite, collider, click handler, and the click sound every button of the game plays (AudioButton).
 	public static GameObject Button(string name, GameObject parent, MonoBehaviour target, string method, string spriteName = null) {
 		GameObject go = Tap(Sprite(name, parent, spriteName ?? name).gameObject, target, method);
-		AudioButton sound = go.AddComponent<AudioButton>();
-		sound.Audio = click;
-		sound.Volume = 1f;
-		sound.tipo = SoundType.OneShot;
-		sound.clipType = ClipType.Button;
+		Sound(go, "click");
 		return go;
 	}
 
-	static readonly AudioClip click = Clip("click");
+	// The one-shot sound an object plays (AudioButton): a button's click, a coin's ring, the shutter.
+	public static void Sound(GameObject go, string clip) {
+		AudioButton sound = go.AddComponent<AudioButton>();
+		sound.Audio = Clip(clip);
+		sound.Volume = 1f;
+		sound.tipo = SoundType.OneShot;
+		sound.clipType = ClipType.Button;
+	}
 
 	// Makes an object tappable: a collider and, when a method is named, a click handler calling it on target.
 	public static GameObject Tap(GameObject go, MonoBehaviour target, string method) {

@@ -131,8 +131,6 @@ public abstract class Harness : IDisposable {
 
 	// ---- driving the game ----
 
-	protected static string Run(string command) { return Host.Run(command); }
-
 	// Runs the commands in turn; returns everything printed.
 	protected static string Run(params string[] commands) { return string.Concat(commands.Select(Host.Run)); }
 

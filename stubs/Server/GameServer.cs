@@ -14,7 +14,8 @@ using System.Threading;
 public static class GameServer
 {
 	// The published version the server answers on androidVersion (a setting; Start puts it back to this).
-	public static string Version = "1.1.3";
+	const string Published = "1.1.3";
+	public static string Version = Published;
 	const int WinPrize = 100, DrawPrize = 50, DailyStep = 50, DailyMaxDays = 5;
 
 	class Player { public string FBID, ID, Name, Surname, Username, Email, Avatar; public int? Score; public List<string> Friends = new List<string>(); }
@@ -37,7 +38,7 @@ public static class GameServer
 	{
 		Stop();
 		if (!url.EndsWith("/")) url += "/";
-		Version = "1.1.3";
+		Version = Published;
 		players = new Dictionary<string, Player>();
 		matches = new List<Match>();
 		dailies = new Dictionary<string, Daily>();

@@ -44,7 +44,7 @@ namespace UnityEngine
 		// ---- host API ----
 
 		public static void RegisterScene(string name, Action setup) { scenes[name] = setup; }
-		public static void LoadScene(string name) { pendingLoad = name; }
+		public static void LoadScene(string name) { RequestLoad(name, null); }
 		public static void PressKey(KeyCode key) { keysNext.Add(key); }
 		public static void Tilt(float x) { Input.acceleration = new Vector3(x, Input.acceleration.y, Input.acceleration.z); }
 		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
