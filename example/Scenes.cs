@@ -43,7 +43,7 @@ public static class Scenes {
 
 	public static void StartScene() {
 		StartManager m = Obj("StartManager").AddComponent<StartManager>();
-		GameObject root = ManagerBase(m, null, "GoToChallenge", "GoToRanking", "GoToMarket");
+		GameObject root = ManagerBase(m, null, "GoToRanking", "GoToMarket");
 		m.cCollider.enabled = true;
 		m.GSCharacterChoosen = At(Sprite("GSCharacterChoosen", root, "").gameObject, 0, 150);
 		m.ArrowDx = At(Button("ArrowDx", root, m, "NextCharacterChoice", "freccia_dx"), 300, 150);
@@ -99,7 +99,7 @@ public static class Scenes {
 
 	public static void GameOver() {
 		GameOverManager m = Obj("GameOverManager").AddComponent<GameOverManager>();
-		GameObject root = ManagerBase(m, "ReturnHome", null, "ReturnRanking", "GoMarketScene");
+		GameObject root = ManagerBase(m, "ReturnHome", "ReturnRanking", "GoMarketScene");
 		Rewire(m.lanternaFb.gameObject, "Connection");
 		m.lblScore = At(Label("lblScore", root).gameObject, 0, 300).GetComponent<UILabel>();
 		m.lblHighScore = At(Label("lblHighScore", root).gameObject, 0, 200).GetComponent<UILabel>();
@@ -188,7 +188,7 @@ public static class Scenes {
 
 	public static void Challenge() {
 		ChallengeManager m = Obj("ChallengeManager").AddComponent<ChallengeManager>();
-		GameObject root = ManagerBase(m, "ReturnHome", "refresh", "ReturnRanking", "GoMarketScene");
+		GameObject root = ManagerBase(m, "ReturnHome", "ReturnRanking", "GoMarketScene");
 		At(Button("btnPlay", root, m, "ReturnGameplay", "btn_play"), 0, -650);
 		At(Button("btnInvite", root, m, "inviteFriends", "btn_invita"), 300, -800);
 		At(Button("btnRefresh", root, m, "refresh", "btn_aggiorna"), -300, -800);

@@ -86,8 +86,8 @@ public static class Ui {
 	}
 
 	// The UI root of a manager scene (UIRoot + PreloadingScene with the ratio tables) and the fields every AbstractManager reads.
-	// The left-menu buttons call the named methods of the manager (null: no handler); sideMenus false leaves out the menus and the lantern (Loading has none).
-	public static GameObject ManagerBase(AbstractManager manager, string home = null, string missions = null, string ranking = null, string market = null, bool sideMenus = true) {
+	// The left-menu buttons call the named methods of the manager (null: no handler), missionibtn opens the achievements; sideMenus false leaves out the menus and the lantern (Loading has none).
+	public static GameObject ManagerBase(AbstractManager manager, string home = null, string ranking = null, string market = null, bool sideMenus = true) {
 		GameObject root = Obj("UI Root");
 		root.AddComponent<UIRoot>();
 		PreloadingScene pre = root.AddComponent<PreloadingScene>();
@@ -106,12 +106,12 @@ public static class Ui {
 		manager.cCollider = Collider("cCollider", root, false);
 
 		if (sideMenus)
-			SideMenus(manager, root, home, missions, ranking, market);
+			SideMenus(manager, root, home, ranking, market);
 		Dialogs(manager, root);
 		return root;
 	}
 
-	static void SideMenus(AbstractManager manager, GameObject root, string home, string missions, string ranking, string market) {
+	static void SideMenus(AbstractManager manager, GameObject root, string home, string ranking, string market) {
 		GameObject lantern = At(Button("lanternaFb", root, manager, "LoginFB", "lanterna-fb1"), 250, 500);
 		UISpriteAnimation anim = lantern.AddComponent<UISpriteAnimation>();
 		anim.namePrefix = "lanterna-fb";
@@ -131,7 +131,7 @@ public static class Ui {
 		manager.menu = At(Button("menu", root, manager, "MovimentoSinistro", "btn_menu"), -450, 850);
 		manager.menuContenitore = Obj("menuContenitore", root);
 		manager.homebtn = Off(Button("homebtn", manager.menuContenitore, manager, home, "btn_home"), 400);
-		manager.missionibtn = Off(Button("missionibtn", manager.menuContenitore, manager, missions, "btn_missioni"), 400);
+		manager.missionibtn = Off(Button("missionibtn", manager.menuContenitore, manager, "showAchievements", "btn_missioni"), 400);
 		manager.marketbtn = Off(Button("marketbtn", manager.menuContenitore, manager, market, "btn_market"), 400);
 		manager.classificabtn = Off(Button("classificabtn", manager.menuContenitore, manager, ranking, "btn_classifica"), 400);
 	}

@@ -269,6 +269,9 @@ public class JobTests : Harness {
 		string printed = Run("load GameOver");
 		Assert.Contains("achievement unlocked: " + Core.ACHIEVEMENT_3, printed);
 		Assert.DoesNotContain("achievement unlocked: " + Core.ACHIEVEMENT_4, printed);
+		// The left menu's missions button opens the list.
+		Assert.Contains("Google Play achievements: " + Core.ACHIEVEMENT_1 + ", " + Core.ACHIEVEMENT_2 + ", " + Core.ACHIEVEMENT_3,
+			Run("click menu", "wait 1", "click missionibtn"));
 	}
 
 	[Fact]

@@ -69,6 +69,14 @@ public class OnlineTests : Harness {
 		Assert.False(m.ranks[2].lblname.gameObject.activeSelf);
 	}
 
+	// The ranking's leaderboard button without a Google Play account: the load fails and says so.
+	[Fact]
+	public void LeaderboardButtonWithoutGooglePlayShowsTheLoadError() {
+		Begin(online: true, googlePlayId: null);
+		Run("load Classifica", "click btnLeaderboard");
+		Assert.True(RunUntil(() => Printed("dialog: Leader-Boards Loaded error: : Not signed in.")));
+	}
+
 	[Fact]
 	public void ChallengeCreatedFromTheServersListIsPlayedAndItsScoreReported() {
 		Begin(online: true, seed: Friends);

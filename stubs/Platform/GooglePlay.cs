@@ -51,7 +51,7 @@ public class GooglePlayerTemplate {
 public class GPLeaderBoard {
 }
 
-// Achievements and scores need a signed-in player; without one they are dropped.
+// Achievements, scores and leaderboards need a signed-in player; without one they are dropped or fail.
 public class GooglePlayManager : SA_Singleton<GooglePlayManager> {
 	public static event Action<GooglePlayResult> ActionLeaderboardsLoaded;
 	public static event Action<GP_GamesResult> ActionSoreSubmited;
@@ -75,7 +75,8 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager> {
 	}
 
 	public void loadLeaderBoards() {
-		Engine.Later(() => ActionLeaderboardsLoaded?.Invoke(new GooglePlayResult(true, "Leader boards loaded.")));
+		bool ok = player != null;
+		Engine.Later(() => ActionLeaderboardsLoaded?.Invoke(new GooglePlayResult(ok, ok ? "Leader boards loaded." : "Not signed in.")));
 	}
 
 	public GPLeaderBoard GetLeaderBoard(string id) {
