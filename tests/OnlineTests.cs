@@ -120,11 +120,17 @@ public class OnlineTests : Harness {
 		Run("load Challenge");
 		Assert.True(RunUntil(() => Obj("riscatta") != null && Obj("riscatta").activeInHierarchy));
 		Assert.Equal("Victory!", Obj("tChallStatus").GetComponent<UILabel>().text);
+		// The loser collects first; the match then counts once in the winner's record, right after collecting and after a refresh.
+		Api("updateChallenge", "{\"ChallengeID\":\"" + id + "\",\"ChallengerCollected\":true}");
 		int money = Core.Instance.utente.money;
 		Run("click riscatta");
 		Assert.True(RunUntil(() => Core.Instance.utente.money == money + 100));
-		Assert.True(RunUntil(() => Obj("pending").activeSelf));
+		Assert.True(RunUntil(() => Obj("storico").activeSelf));
 		Assert.Equal(-1L, ChallengesOf(Me).Single()["Prize"]);
+		Assert.Equal(new[] { "1", "0" }, new[] { Text("sYourLabel"), Text("sFriendLabel") });
+		Run("click btnRefresh");
+		Assert.True(RunUntil(() => Obj("storico") != null && Obj("storico").activeInHierarchy));
+		Assert.Equal(new[] { "1", "0" }, new[] { Text("sYourLabel"), Text("sFriendLabel") });
 	}
 
 	// Another phone of the same account uploads a newer save (more coins, the magnet at level 2, a second character);

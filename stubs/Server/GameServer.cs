@@ -193,7 +193,7 @@ public static class GameServer
 		{
 			Match m = matches.LastOrDefault(c => c.Status != "refused" && ((c.Challenger == p.FBID && c.Challenged == f.FBID) || (c.Challenger == f.FBID && c.Challenged == p.FBID)));
 			bool challenger = m == null || m.Challenger == p.FBID;
-			int won = Wins(p.FBID, f.FBID), lost = Wins(f.FBID, p.FBID);
+			int won = Wins(p.FBID, f.FBID, p.FBID), lost = Wins(f.FBID, p.FBID, p.FBID);
 			int prize = 0;
 			if (m != null && (m.Status == "done" || m.Status == "closed"))
 				prize = (challenger ? m.ChallengerCollected : m.ChallengedCollected) ? -1 : (challenger ? m.ChallengerPrize : m.ChallengedPrize);
@@ -213,9 +213,9 @@ public static class GameServer
 		return Ok(new JsonObject { ["Challenges"] = rows });
 	}
 
-	// Challenges that a won against b (both scores in, a's higher).
-	static int Wins(string a, string b) => matches.Count(m => m.ChallengerScore != null && m.ChallengedScore != null &&
-		((m.Challenger == a && m.Challenged == b && m.ChallengerScore > m.ChallengedScore) || (m.Challenger == b && m.Challenged == a && m.ChallengedScore > m.ChallengerScore)));
+	// Challenges that a won against b (both scores in, a's higher), in owner's record: counted once owner has collected its prize.
+	static int Wins(string a, string b, string owner) => matches.Count(m => m.ChallengerScore != null && m.ChallengedScore != null &&
+		(m.Challenger == owner ? m.ChallengerCollected : m.ChallengedCollected) && ((m.Challenger == a && m.Challenged == b && m.ChallengerScore > m.ChallengedScore) || (m.Challenger == b && m.Challenged == a && m.ChallengedScore > m.ChallengerScore)));
 
 	static (int, string) NewChallenge(string challenger, string challenged)
 	{
