@@ -9,11 +9,14 @@ public static class Layout {
 		return s != null ? s.aspectRatioS : ScreenResolution.getRatio(Screen.width, Screen.height);
 	}
 
-	// Writes the current scene as a Scena of the file's Risoluzione (other scenes already in the file are kept).
+	// Writes the current scene as a Scena of the file's Risoluzione (other scenes already in the file are kept,
+	// unless the file holds another ratio's layout: then it starts anew for this ratio).
 	public static void Save(string file) {
 		Risoluzione r = new Risoluzione();
 		if (File.Exists(file))
 			r.Deserialize(File.ReadAllText(file));
+		if (r.risoluzione != Ratio())
+			r = new Risoluzione();
 		r.risoluzione = Ratio();
 		Scena scena = new Scena();
 		scena.Name = Engine.SceneName;

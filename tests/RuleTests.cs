@@ -193,6 +193,19 @@ public class RuleTests : Harness {
 		Assert.Equal(kept, FormattableString.Invariant($"{c.Name} {c.SpriteName} {c.fontSize} {c.Width} {c.Height} {c.cellWidth} {c.cellHeight} {c.Size.x},{c.Size.y} {c.Center.x},{c.Center.y}"));
 	}
 
+	// Saving into a file of another ratio starts it anew: its scenes are not kept under this screen's ratio.
+	[Fact]
+	public void LayoutSaveIntoAnotherRatiosFileKeepsOnlyThisRatiosScenes() {
+		Begin(width: 768, height: 1024);
+		Assert.True(InScene("Start"));
+		string file = DataFile("layout.json");
+		System.IO.File.WriteAllText(file, "{\"Risoluzione\":\"9_16\",\"Scene\":[{\"Scena\":\"Market\",\"Oggetti\":[]}]}");
+		Run("layout save " + file);
+		Risoluzione r = new Risoluzione();
+		r.Deserialize(System.IO.File.ReadAllText(file));
+		Assert.Equal(("3_4", "Start"), (r.risoluzione, r.Scene.Single().Name));
+	}
+
 	// ---- screens: the ratio of a screen size ----
 
 	// The long side over the short one, whatever the orientation; the nearest ratio of the table.
