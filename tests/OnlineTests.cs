@@ -107,7 +107,7 @@ public class OnlineTests : Harness {
 		string id = (string)Api("newChallenge", "{\"ChallengerFBID\":\"" + Marco + "\",\"ChallengedFBID\":\"" + Me + "\"}")["ChallengeID"];
 		Run("click btnSfidaAmico");
 		Assert.True(InScene("Challenge"));
-		Assert.True(RunUntil(() => Obj("btnAccetta") != null && Obj("btnAccetta").activeInHierarchy));
+		Assert.True(RunUntil(() => Shown("btnAccetta")));
 		Run("click btnAccetta");
 		Assert.True(RunUntil(() => Obj("corri").activeSelf));
 		Assert.Equal("accepted", ChallengesOf(Me).Single()["Status"]);
@@ -118,7 +118,7 @@ public class OnlineTests : Harness {
 		Api("updateChallenge", "{\"ChallengeID\":\"" + id + "\",\"ChallengerScore\":300}");
 		Api("updateChallenge", "{\"ChallengeID\":\"" + id + "\",\"ChallengedScore\":700}");
 		Run("load Challenge");
-		Assert.True(RunUntil(() => Obj("riscatta") != null && Obj("riscatta").activeInHierarchy));
+		Assert.True(RunUntil(() => Shown("riscatta")));
 		Assert.Equal("Victory!", Obj("tChallStatus").GetComponent<UILabel>().text);
 		// The loser collects first; the match then counts once in the winner's record, right after collecting and after a refresh.
 		Api("updateChallenge", "{\"ChallengeID\":\"" + id + "\",\"ChallengerCollected\":true}");
@@ -129,7 +129,7 @@ public class OnlineTests : Harness {
 		Assert.Equal(-1L, ChallengesOf(Me).Single()["Prize"]);
 		Assert.Equal(new[] { "1", "0" }, new[] { Text("sYourLabel"), Text("sFriendLabel") });
 		Run("click btnRefresh");
-		Assert.True(RunUntil(() => Obj("storico") != null && Obj("storico").activeInHierarchy));
+		Assert.True(RunUntil(() => Shown("storico")));
 		Assert.Equal(new[] { "1", "0" }, new[] { Text("sYourLabel"), Text("sFriendLabel") });
 	}
 
