@@ -1409,6 +1409,7 @@ public class GameplayManager : AbstractManager
 			{
 				if (!cups[j].gameObject.activeInHierarchy)
 				{
+					cups[j].muovo = false;
 					cups[j].setAnimation(TipoTazzina.TazzinaRotta);
 					return cups[j].gameObject;
 				}

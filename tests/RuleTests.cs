@@ -65,6 +65,20 @@ public class RuleTests : Harness {
 		}
 	}
 
+	// A pooled cup that moved before stops moving when it is reused as a broken one.
+	[Fact]
+	public void PooledMovingCupReusedAsBrokenStandsStill() {
+		GameplayManager m = Gameplay();
+		Action<string, int> rate = (f, v) => typeof(GameplayManager).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m, v);
+		rate("brokenCupRate", 0);
+		rate("movingCupRate", 100);
+		AbstractCup cup = ((GameObject)Call(m, "getPooledObject")).GetComponent<AbstractCup>();
+		Assert.True(cup.muovo);
+		rate("brokenCupRate", 100);
+		Assert.Same(cup.gameObject, Call(m, "getPooledObject"));
+		Assert.False(cup.muovo);
+	}
+
 	// ---- the save's lists: merging boosts and characters ----
 
 	// Stored magnet level (0: none), incoming level, from the local file -> found, what is left of the magnet entries.
