@@ -83,9 +83,8 @@ public class GSGameObject : MonoBehaviour {
 		
 		oggetto.Add("Position",listPos);
 
-		// Records activeInHierarchy, so a child of an inactive parent is saved as inactive even if
-		// its own flag is on.
-		bool attivo = this.gameObject.activeInHierarchy;
+		// Records the object's own flag, so a child of an inactive parent keeps it.
+		bool attivo = this.gameObject.activeSelf;
 		oggetto.Add("SetActive",attivo);
 
 		// The Component key is left out entirely when the object has none of the cached

@@ -249,6 +249,12 @@ public class JobTests : Harness {
 		Assert.Equal(at, play.transform.localPosition);
 		Assert.Equal("btn_partita", SpriteOf("btnPartitaSingola"));
 		Assert.True(challenge.activeSelf);
+
+		// A label saved while its button is hidden shows again once the button does.
+		challenge.SetActive(false);
+		Run("layout save " + file, "layout load " + file);
+		challenge.SetActive(true);
+		Assert.True(Shown("lblSfidaAmico"));
 	}
 
 	[Fact]
