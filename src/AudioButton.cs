@@ -43,8 +43,8 @@ public class AudioButton : MonoBehaviour {
 	}
 	
 	private void EventSoundManager(bool isPlaySound){
-		// Only isPlay follows the event. _volume keeps the value read at the last enable.
 		isPlay = isPlaySound;
+		_volume = isPlaySound ? Volume : 0f;
 	}
 		
 	private void OnClick(){

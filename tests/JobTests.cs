@@ -104,6 +104,12 @@ public class JobTests : Harness {
 		Assert.False(Core.Instance.AudioSet);
 		Assert.Equal("btn_audio_disat", SpriteOf("audiobtn"));
 		Assert.False(Printed("sound: menu_music"));
+
+		// Turned on again, the buttons that woke up silent play their sound.
+		Run("click impostazionibtn", "wait 1", "click audiobtn");
+		Engine.Log.Clear();
+		Run("click impostazionibtn");
+		Assert.True(Printed("sound: click"));
 	}
 
 	[Fact]
