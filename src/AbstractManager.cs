@@ -375,7 +375,7 @@ public abstract class AbstractManager : MonoBehaviour {
             // screen if it is showing.
             GSLoadingPage.SetActive(false);
             cCollider.enabled = false;
-            if (Application.loadedLevelName.Equals("Challenge"))
+            if (Application.loadedLevelName.StartsWith("Challenge"))
             {
                 (this as ChallengeManager).refresh();
             }
@@ -650,7 +650,7 @@ public abstract class AbstractManager : MonoBehaviour {
             overwriteDialog.setActive(true,Localization.Get("TwoSavedGames"),data);
         }
 
-        if (Application.loadedLevelName.Equals("Challenge"))
+        if (Application.loadedLevelName.StartsWith("Challenge"))
         {
             (this as ChallengeManager).refresh();
         }

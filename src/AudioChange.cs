@@ -53,12 +53,12 @@ public class AudioChange : MonoBehaviour {
 				Audio.width = 210;
 				Audio.height = 210;
 				Core.Instance.PropagateSound(true);
-				// The background track number depends on the scene. Other scenes get no music
-				// restart.
-				if(Application.loadedLevelName == "Gameplay"){
+				// The background track number depends on the scene, with or without the resolution
+				// suffix of its name. Other scenes get no music restart.
+				if(Application.loadedLevelName.StartsWith("Gameplay")){
 					AudioManager.Instance.PlayAudio(3, true, ClipType.Background, 0.5f);
 				}
-				else if(Application.loadedLevelName == "Start"){
+				else if(Application.loadedLevelName.StartsWith("Start")){
 					AudioManager.Instance.PlayAudio(2, true, ClipType.Background, 0.5f);
 				}
 			}
