@@ -115,11 +115,12 @@ public class BackgroundPrefab : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// isReady flips so OnEnable reapplies the texture after the material is cleared here.
+	/// isReady flips so OnEnable reapplies the texture after the material is destroyed here.
 	/// </summary>
 	void OnDisable(){
 		if (!isReady) {
 			mtexture.mainTexture = null;
+			Destroy(mtexture.material);
 			mtexture.material = null;
 			isReady = true;
 		}
