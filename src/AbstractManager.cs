@@ -212,8 +212,9 @@ public abstract class AbstractManager : MonoBehaviour {
             premuto = true;
 
             // Stays after the loop, which enabled every collider, so no-ads is switched off again
-            // for full users.
+            // for full users, and Google once the social mobile flag is set.
             noads.GetComponent<BoxCollider>().enabled = !Core.Instance.utente.isFull;
+            google.GetComponent<BoxCollider>().enabled = !Core.Instance.isSocialMobile;
         }
         else
         {
@@ -291,8 +292,8 @@ public abstract class AbstractManager : MonoBehaviour {
         }
         else
         {
-            // Init is asynchronous; FBInitiated continues once it completes. The handler is never
-            // removed here, so repeated taps add it again.
+            // Init is asynchronous; FBInitiated continues once it completes and removes itself,
+            // so repeated taps do not stack it.
             SPFacebook.instance.OnInitCompleteAction += FBInitiated;
             SPFacebook.instance.Init();
         }
@@ -300,42 +301,32 @@ public abstract class AbstractManager : MonoBehaviour {
 
     public void FBInitiated()
     {
-        if (SPFacebook.instance.IsLoggedIn)
+        SPFacebook.instance.OnInitCompleteAction -= FBInitiated;
+        // Reached only from a login tap: a session that init restored is loaded, not logged out.
+        if (!((UnityEngine.Object)GSLoadingPage).Equals(null))
         {
-            SPFacebook.instance.Logout();
-            Core.Instance.isFacebookLoad = false;
-            this.fbbtn.GetComponent<UISprite>().spriteName = "btn_facebook";
-            PlayerPrefs.SetString("FB", "false");
-            Core.Instance.updatePreferencesFile();
+            GSLoadingPage.SetActive(true);
+        }
+
+        // Starts the state chain: each callback proceeds only if richiesta holds the step it
+        // expects.
+        richiesta = RequestSequence.FirstTime;
+        goProgressBar();
+
+        if (!SPFacebook.instance.IsLoggedIn)
+        {
+
+            SPFacebook.instance.OnAuthCompleteAction += authCompleted;
+            // authCompleted is both subscribed to the event and passed as callback, so it may
+            // run twice; it unsubscribes itself on the first run.
+            FB.Login("email,publish_actions,user_birthday,user_friends", authCompleted);
 
         }
         else
         {
-            if (!((UnityEngine.Object)GSLoadingPage).Equals(null))
-            {
-                GSLoadingPage.SetActive(true);
-            }
+            Core.Instance.isFacebookLoad = true;
+            SPFacebook.instance.API("/me?fields=id,name,email,first_name,last_name,friends.fields(installed,id,name,picture),currency,picture,locale", Facebook.HttpMethod.GET, LogCallback);
 
-            // Starts the state chain: each callback proceeds only if richiesta holds the step it
-            // expects.
-            richiesta = RequestSequence.FirstTime;
-            goProgressBar();
-
-            if (!SPFacebook.instance.IsLoggedIn)
-            {
-
-                SPFacebook.instance.OnAuthCompleteAction += authCompleted;
-                // authCompleted is both subscribed to the event and passed as callback, so it may
-                // run twice; it unsubscribes itself on the first run.
-                FB.Login("email,publish_actions,user_birthday,user_friends", authCompleted);
-
-            }
-            else
-            {
-                Core.Instance.isFacebookLoad = true;
-                SPFacebook.instance.API("/me?fields=id,name,email,first_name,last_name,friends.fields(installed,id,name,picture),currency,picture,locale", Facebook.HttpMethod.GET, LogCallback);
-
-            }
         }
     }
 
@@ -385,9 +376,9 @@ public abstract class AbstractManager : MonoBehaviour {
     private void LogCallback(FBResult result)
     {
         
-        // An empty Graph reply counts as failure: the Facebook flag is cleared and saved as
-        // "false".
-        if (result.Text != String.Empty)
+        // A null or empty Graph reply counts as failure: the Facebook flag is cleared and saved
+        // as "false".
+        if (!String.IsNullOrEmpty(result.Text))
         {
             string response = result.Text;
         
@@ -493,15 +484,25 @@ public abstract class AbstractManager : MonoBehaviour {
                 switch (SError)
                 {
                     // The server refused the email: it is rebuilt from name and surname with
-                    // spaces as underscores and registration is retried, with richiesta still
-                    // UserRegister.
+                    // spaces as underscores and registration is retried once, with richiesta
+                    // still UserRegister; if that address is taken too, it ends like any other
+                    // error, in the error dialog.
                     case "Email_already_exist":
 
                         { //EmailAlreadyExist
-                            Core.Instance.utente.email = Core.Instance.utente.name.ToLower().Replace(' ', '_') + Core.Instance.utente.surname.ToLower().Replace(' ', '_') + "@players.example";
-                            HTTPRequest.Instance.Send("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, ErrorCallBack);
-                            break;
+                            string email = Core.Instance.utente.name.ToLower().Replace(' ', '_') + Core.Instance.utente.surname.ToLower().Replace(' ', '_') + "@players.example";
+                            if (email != Core.Instance.utente.email)
+                            {
+                                Core.Instance.utente.email = email;
+                                HTTPRequest.Instance.Send("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, ErrorCallBack);
+                                break;
+                            }
+                            goto default;
                         }
+                    default:
+                        GSLoadingPage.SetActive(false);
+                        Dialog.setActive(true, TypeExitPopUp.TimeOutJusApi, Localization.Get(SError), string.Empty);
+                        break;
                 }
             }
 
@@ -598,6 +599,8 @@ public abstract class AbstractManager : MonoBehaviour {
         object dataAmici;
         List<object> listaData = new List<object>();
         // A reply without friends still fills the user; friends that parse as null are skipped.
+        // The friends of an earlier login are cleared first, so a second login adds no duplicates.
+        Core.Instance.amici.Clear();
         if (data.TryGetValue("friends", out dataAmici))
         {
             listaData = (List<object>)((Dictionary<string, object>)dataAmici)["data"];
@@ -609,7 +612,6 @@ public abstract class AbstractManager : MonoBehaviour {
             f.DeserializeFromFB(listaData[i]);
             if(!f.isNull)
             {
-                // Adds to amici without clearing it first, so a second login appends duplicates.
                 Core.Instance.amici.Add(f);
              }
             else f = null;
@@ -643,9 +645,11 @@ public abstract class AbstractManager : MonoBehaviour {
         cCollider.enabled = false;
         GSLoadingPage.SetActive(false);
 
-        // Non-empty data means a server save exists as well, so the user is asked which one to
-        // keep.
-        if (!string.IsNullOrEmpty(data))
+        // "TimeOut" means the upload failed; other non-empty data means a server save exists as
+        // well, so the user is asked which one to keep.
+        if (data == "TimeOut")
+            Dialog.setActive(true, TypeExitPopUp.TimeOutJusApi, Localization.Get("NoConnection"), string.Empty);
+        else if (!string.IsNullOrEmpty(data))
         { 
             overwriteDialog.setActive(true,Localization.Get("TwoSavedGames"),data);
         }

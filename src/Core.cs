@@ -538,6 +538,7 @@ public class Core
     private void InterstitialAdDidLoadAction()
     {
         AndroidAdMobController.instance.OnInterstitialLoaded -= InterstitialAdDidLoadAction;
+        AndroidAdMobController.instance.OnInterstitialFailedLoading -= InterstitialAdLoadFailed;
         adLoaded = true;
     }
 	
@@ -557,6 +558,7 @@ public class Core
     private void InterstitialAdLoadFailed()
     {
         AndroidAdMobController.instance.OnInterstitialFailedLoading -= InterstitialAdLoadFailed;
+        AndroidAdMobController.instance.OnInterstitialLoaded -= InterstitialAdDidLoadAction;
     }
 	
 	/// <summary>

@@ -63,7 +63,7 @@ public class DailyBonus : MonoBehaviour
 			((StartManager)Core.Instance.manager).cCollider.enabled = false;
 			((StartManager)Core.Instance.manager).isStarCollected = true;
 		}
-		else if(response.Status == 1000)
+		else
 		{
 			this.menu3.SetActive(true);
 		}

@@ -63,9 +63,15 @@ public class LoadingManager : AbstractManager
     public void versionCallBack(BSResponse response)
     {
         goProgressBar();
-        // If the reply is not a JSON object, musRes is null and TryGetValue throws, so the chain
-        // stops here.
+        // If the reply is not a JSON object (an error page, no answer), musRes is null and the game
+        // starts offline, as when the server cannot be reached.
         Dictionary<string, object> musRes = GSJson.Deserialize(response.Text) as Dictionary<string, object>;
+        if (musRes == null)
+        {
+            Core.Instance.isConnected = false;
+            initLoading(false);
+            return;
+        }
         object obj;
         string v = string.Empty;
         if (musRes.TryGetValue("Version", out obj))
@@ -242,9 +248,8 @@ public class LoadingManager : AbstractManager
     /// </param>
     private void LogCallback(FBResult result)
     {
-        // A null Text is not caught by this comparison; only an exactly empty reply counts as
-        // failure.
-        if (result.Text != string.Empty)
+        // A null or empty Text counts as failure.
+        if (!string.IsNullOrEmpty(result.Text))
         {
             PlayerPrefs.SetString("FB", "true");
             Core.Instance.updatePreferencesFile();
@@ -318,10 +323,18 @@ public class LoadingManager : AbstractManager
                         // When the email is taken, a placeholder address is built from the
                         // lowercased name and surname with spaces turned into underscores, for
                         // example "Ann Lee" becomes "ann" + "lee" + "@players.example".
-                        // Registration is then retried. Any other error code ends the chain with
-                        // no dialog.
-                        Core.Instance.utente.email = Core.Instance.utente.name.ToLower().Replace(' ', '_') + Core.Instance.utente.surname.ToLower().Replace(' ', '_') + "@players.example";
-                        HTTPRequest.Instance.Send("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, new HTTPRequest.ErrorServer(ErrorCallBack), false);
+                        // Registration is then retried once; if the placeholder is taken too, it
+                        // ends like any other error code, in the error dialog.
+                        string email = Core.Instance.utente.name.ToLower().Replace(' ', '_') + Core.Instance.utente.surname.ToLower().Replace(' ', '_') + "@players.example";
+                        if (email != Core.Instance.utente.email)
+                        {
+                            Core.Instance.utente.email = email;
+                            HTTPRequest.Instance.Send("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, new HTTPRequest.ErrorServer(ErrorCallBack), false);
+                            break;
+                        }
+                        goto default;
+                    default:
+                        Dialog.setActive(true, TypeExitPopUp.TimeOutJusApi, Localization.Get(message), string.Empty);
                         break;
                 }
             }
@@ -426,9 +439,9 @@ public class LoadingManager : AbstractManager
         {
             System.DateTime UnixDate = new System.DateTime(1970, 1, 1);
             System.TimeSpan elapsedTime = new System.TimeSpan();
-            elapsedTime = System.DateTime.Now - UnixDate;
-            // This sends the local clock, not UTC, as seconds since 1970, for example
-            // 1,700,000,000. Convert.ToInt32 overflows after 2^31-1 seconds.
+            elapsedTime = System.DateTime.UtcNow - UnixDate;
+            // This sends the UTC clock as seconds since 1970, for example 1,700,000,000.
+            // Convert.ToInt32 overflows after 2^31-1 seconds.
             int time = Convert.ToInt32(elapsedTime.TotalSeconds);
             string urlTimestamp = "?Timestamp=" + time + "&IDSocial=" + Core.Instance.utente.IDSocial + "&IDUserSocial="+Core.Instance.utente.UiD;
             HTTPRequest.Instance.Send("entry", MetodoHTTP.GET, null, urlTimestamp, BonusCallback, new HTTPRequest.ErrorServer(ErrorCallBack), false);

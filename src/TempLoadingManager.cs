@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Drives the startup chain: version check, social login, save sync, friend upload, daily bonus,
-/// then the "Start" scene. Every failure branch also ends in startGame or a no-connection dialog.
+/// then the "Start" scene. Every failure branch also ends in startGame or the time-out dialog.
 /// </summary>
 public class TempLoadingManager : AbstractManager {
 	public const String androidVersion = "1.0.9";
@@ -43,8 +43,15 @@ public class TempLoadingManager : AbstractManager {
 	public void versionCallBack( BSResponse response ){
 		this.goProgressBar();
 		// A reply without "Version" leaves the empty string, which never equals the constant, so
-		// it shows the new-version popup.
+		// it shows the new-version popup. A reply that is not a JSON object (an error page, no
+		// answer) starts the game offline, as when the server cannot be reached.
 		Dictionary<string,object> result = GSJson.Deserialize(response.Text) as Dictionary<string,object>;
+		if(result == null)
+		{
+			Core.Instance.isConnected = false;
+			this.initLoading(false);
+			return;
+		}
 		object value;
 		string version = String.Empty;
 		if (result.TryGetValue ("Version", out value)) {
@@ -155,9 +162,9 @@ public class TempLoadingManager : AbstractManager {
 			global::System.DateTime d = new DateTime(1970,1,1);
 			global::System.TimeSpan g;
 			g = new global::System.TimeSpan();
-			// Seconds since 1970 are taken from local time, not UTC, so the value shifts by the
-			// device's offset. Convert.ToInt32 overflows once the count passes int.MaxValue.
-			g = DateTime.Now - d;
+			// Seconds since 1970 are taken from UTC. Convert.ToInt32 overflows once the count
+			// passes int.MaxValue.
+			g = DateTime.UtcNow - d;
 			int sec = Convert.ToInt32(g.TotalSeconds);
 			String parametri = "?Timestamp=" + sec + "&IDSocial=" + Core.Instance.utente.IDSocial + "&IDUserSocial=" + Core.Instance.utente.UiD;
 			HTTPRequest.Instance.Send("entry",MetodoHTTP.GET,null,parametri,new HTTPRequest.HttpRequest(this.BonusCallback),new HTTPRequest.ErrorServer(ErrorCallBack),false);
@@ -250,7 +257,7 @@ public class TempLoadingManager : AbstractManager {
 	private void LogCallback( FBResult result ){
 		// Any non-empty text is treated as profile JSON and parsed; the server lookup then uses
 		// the id it sets.
-		if(result.Text != String.Empty){
+		if(!String.IsNullOrEmpty(result.Text)){
 			PlayerPrefs.SetString("FB","true");
 			Core.Instance.updatePreferencesFile();
 			var text = result.Text;
@@ -309,10 +316,18 @@ public class TempLoadingManager : AbstractManager {
 				switch (value3) {
 				case "Email_already_exist":
 					// Builds a fallback address from name and surname with spaces turned into
-					// underscores, then registers again; this loops for as long as the server
-					// answers with the same error.
-					Core.Instance.utente.email = Core.Instance.utente.name.ToLower().Replace(' ','_') + Core.Instance.utente.surname.ToLower().Replace(' ','_') + "@players.example";
-					HTTPRequest.Instance.Send ("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, new HTTPRequest.HttpRequest (this.RegisterCallback), new HTTPRequest.ErrorServer (ErrorCallBack), false);
+					// underscores, then registers again, once; a fallback address also taken
+					// ends like any other error, in the error dialog.
+					string email = Core.Instance.utente.name.ToLower().Replace(' ','_') + Core.Instance.utente.surname.ToLower().Replace(' ','_') + "@players.example";
+					if(email != Core.Instance.utente.email)
+					{
+						Core.Instance.utente.email = email;
+						HTTPRequest.Instance.Send ("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, new HTTPRequest.HttpRequest (this.RegisterCallback), new HTTPRequest.ErrorServer (ErrorCallBack), false);
+						break;
+					}
+					goto default;
+				default:
+					this.Dialog.setActive(true,TypeExitPopUp.TimeOutJusApi,Localization.Get(value3),String.Empty);
 					break;
 				}
 			}

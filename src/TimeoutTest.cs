@@ -22,8 +22,8 @@ public class TimeoutTest : MonoBehaviour {
 		// The elapsed time uses realtimeSinceStartup, so it is not affected by Time.timeScale.
 		Debug.Log("Time: " + (Time.realtimeSinceStartup - initialTime) + "s");
 
-		// A missing response is treated as a timeout and checked before any exception.
-		if (webRequest.response == null) {
+		// A missing response without an exception is treated as a timeout.
+		if (webRequest.response == null && webRequest.exception == null) {
 			Debug.Log("Request timeout");
 		}
 		else if (webRequest.exception != null) {
