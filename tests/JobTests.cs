@@ -92,6 +92,31 @@ public class JobTests : Harness {
 	}
 
 	[Fact]
+	public void SideMenu_FacebookLogoutAndLoginTwice_LogsInOnceEachTime() {
+		Begin(online: true);
+		Assert.True(InScene("Start"));
+		Run("wait 3", "click impostazionibtn", "wait 1");
+		for (int i = 0; i < 2; i++) {
+			Engine.Log.Clear();
+			Run("click fbbtn", "click fbbtn");
+			Assert.True(RunUntil(() => PlayerPrefs.GetString("FB") == "true" && !Shown("GSLoadingPage")));
+			Run("wait 1");
+			Assert.Single(Engine.Log, l => l.StartsWith("Facebook: logged in"));
+		}
+	}
+
+	// The tap found no session and Facebook's init restored one: its data are loaded, not logged out.
+	[Fact]
+	public void SideMenu_FacebookSessionRestoredByInit_IsLoaded() {
+		Begin(online: true);
+		Assert.True(InScene("Start"));
+		StartManager manager = Find<StartManager>();
+		manager.FBInitiated();
+		Assert.True(RunUntil(() => (RequestSequence)Get(manager, "richiesta") == RequestSequence.Fine && !Shown("GSLoadingPage")));
+		Assert.True(SPFacebook.instance.IsLoggedIn);
+	}
+
+	[Fact]
 	public void SideMenu_AudioSwitch_IsKeptAfterARestart() {
 		StartOffline();
 		Run("click impostazionibtn", "wait 1", "click audiobtn");

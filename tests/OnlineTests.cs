@@ -48,6 +48,65 @@ public class OnlineTests : Harness {
 		Assert.Equal(50L, Api("reward", "{\"IDSocial\":0,\"IDUserSocial\":\"g04711223344556677889\"}")["Reward"]);
 	}
 
+	// Registration refused: the account's email and the fallback built from its name are both taken by other players
+	// (clash), or the server answers another error (an account without id); the error dialog leads on to the game.
+	[Theory]
+	[InlineData(true, "This email is already in use.")]
+	[InlineData(false, "The server did not understand the request.")]
+	public void RegistrationRefusedAtStartUpShowsTheErrorAndStartsTheGame(bool clash, string shown) {
+		Begin(online: true, facebookId: clash ? Me : "", start: false);
+		if (clash) TakeTheEmails();
+		Host.Start();
+		Assert.True(RunUntil(() => Shown("ExitPopUp")));
+		Assert.Equal(shown, Text("lblTile"));
+		Run("click btnConfirmTimeOut");
+		Assert.True(InScene("Start"));
+	}
+
+	[Fact]
+	public void RegistrationFromTheMenuWithBothEmailsTakenShowsTheError() {
+		Begin(online: true);
+		Assert.True(InScene("Start"));
+		Run("wait 3", "click impostazionibtn", "wait 1", "click fbbtn");   // logged out
+		GameServer.Start(Url);   // a server that does not know the user yet
+		TakeTheEmails();
+		Run("click fbbtn");
+		Assert.True(RunUntil(() => Shown("ExitPopUp")));
+		Assert.Equal("This email is already in use.", Text("lblTile"));
+		Assert.False(Shown("GSLoadingPage"));
+	}
+
+	static void TakeTheEmails() {
+		Api("UserRegister", "{\"FBID\":\"9001\",\"email\":\"anna.rossi@mail.example\"}");
+		Api("UserRegister", "{\"FBID\":\"9002\",\"email\":\"annarossi@players.example\"}");
+	}
+
+	// A server that answers but whose version request gets an error page: the game starts offline.
+	[Fact]
+	public void VersionAnsweredWithAnErrorPageStartsOffline() {
+		Begin(start: false);
+		HttpListener server = new HttpListener();
+		server.Prefixes.Add(Url);
+		server.Start();
+		Background(() => {
+			while (true) {
+				HttpListenerContext c = server.GetContext();
+				bool root = c.Request.Url.AbsolutePath == new Uri(Url).AbsolutePath;
+				byte[] page = Encoding.ASCII.GetBytes(root ? "" : "<html><body>502 Bad Gateway</body></html>");
+				c.Response.StatusCode = root ? 200 : 502;
+				c.Response.OutputStream.Write(page, 0, page.Length);
+				c.Response.Close();
+			}
+		});
+		try {
+			Host.Start();
+			Assert.True(InScene("Start"));
+			Assert.False(Core.Instance.isConnected);
+		} finally {
+			server.Close();
+		}
+	}
+
 	[Fact]
 	public void RankingOnlineShowsTheServersRowsAndTheFriendOvertaken() {
 		Begin(online: true, seed: Friends);
