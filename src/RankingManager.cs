@@ -350,8 +350,8 @@ public class RankingManager : AbstractManager
 	/// <param name="response">Response.</param>
 	private void SendDataCallback(BSResponse response)
 	{
-		// Status 1000 is treated as a timeout or no connection, not as a ranking.
-		if(response.Status!=1000) {
+		// Any answer but 200 (1000: none came) is treated as a timeout or no connection, not as a ranking.
+		if(response.Status==200) {
 			goProgressBar();
 
 			DeserializeRanking(response.Text);

@@ -69,6 +69,20 @@ public class OnlineTests : Harness {
 		Assert.False(m.ranks[2].lblname.gameObject.activeSelf);
 	}
 
+	// A server that lost its users answers the friends ranking with an error: the no-connection dialog, then the local top ten.
+	[Fact]
+	public void RankingOnlineAnsweredWithAnErrorFallsBackToTheLocalRanking() {
+		Begin(online: true);
+		Assert.True(InScene("Start"));
+		GameServer.Start(Url);
+		Run("load Classifica");
+		Assert.True(RunUntil(() => Shown("btnConfirmTimeOut")));
+		Run("click btnConfirmTimeOut");
+		Assert.False(Shown("loading"));
+		Assert.Equal("tegole-ranking", SpriteOf("tegole"));
+		Assert.Equal("0", Text("score", 1));
+	}
+
 	// The ranking's leaderboard button without a Google Play account: the load fails and says so.
 	[Fact]
 	public void LeaderboardButtonWithoutGooglePlayShowsTheLoadError() {
