@@ -250,6 +250,8 @@ public class GameOverManager : AbstractManager
 			Facebook.FacebookDelegate feedCallBack = new Facebook.FacebookDelegate(FeedCallBack);
 			FB.Feed(Core.Instance.utente.ID, "http://api.game.example/user/fb", "My Score:  "+Core.Instance.utente.Score.ToString(), "Play with Jumping Sushi, Download the App: ", String.Empty, "http://api.game.example/images/img-condivisione.png",string.Empty, string.Empty, string.Empty, string.Empty,null, feedCallBack);
         }
+        else
+            GSCollider.SetActive(false);
     }
 	
 	private void FeedCallBack(FBResult response)

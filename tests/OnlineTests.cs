@@ -83,6 +83,18 @@ public class OnlineTests : Harness {
 		Assert.Equal("0", Text("score", 1));
 	}
 
+	// The score is shared once a screen; a second tap on the lantern leaves the screen uncovered.
+	[Fact]
+	public void GameOverShareTappedAgainLeavesTheScreenUncovered() {
+		Begin(online: true);
+		Assert.True(InScene("Start"));
+		Run("load GameOver", "click lanternaFb");
+		Assert.True(Until("Facebook: post"));
+		Assert.True(RunUntil(() => !Shown("Collider")));
+		Run("click lanternaFb");
+		Assert.False(RunUntil(() => Shown("Collider"), 2));
+	}
+
 	// The ranking's leaderboard button without a Google Play account: the load fails and says so.
 	[Fact]
 	public void LeaderboardButtonWithoutGooglePlayShowsTheLoadError() {
