@@ -261,6 +261,7 @@ public class ChallengePrefab: AbstractPrefab {
 			// The gameplay scene loads only after the server confirms the ongoing status.
 			Application.LoadLevel("Gameplay");
 		}else{
+			((ChallengeManager) Core.Instance.manager).setLoadingPopUp(false);
 			gestioneErrore(response.Text);
 		}
 			
@@ -386,6 +387,6 @@ public class ChallengePrefab: AbstractPrefab {
 	}
 	
 	private void gestioneErrore(string s){
-		Core.Instance.manager.marketDialog.setActive(true, Localization.Get(s), string.Empty);
+		Core.Instance.manager.marketDialog.setOkMessage(Localization.Get(s == string.Empty ? "NoConnection" : s));
 	}
 }

@@ -159,6 +159,24 @@ public class OnlineTests : Harness {
 		Assert.Equal(new[] { "1", "0" }, new[] { Text("sYourLabel"), Text("sFriendLabel") });
 	}
 
+	// The server is gone when the accepted race is started: the no-connection message shows, with no loading popup over it.
+	[Fact]
+	public void ChallengeStartWithoutAnswerShowsTheErrorUncovered() {
+		Begin(online: true, seed: Friends);
+		Assert.True(InScene("Start"));
+		Api("newChallenge", "{\"ChallengerFBID\":\"" + Marco + "\",\"ChallengedFBID\":\"" + Me + "\"}");
+		Run("click btnSfidaAmico");
+		Assert.True(RunUntil(() => Shown("btnAccetta")));
+		Run("click btnAccetta");
+		Assert.True(RunUntil(() => Obj("corri").activeSelf));
+		GameServer.Stop();
+		Run("click btnCorri");
+		Assert.True(RunUntil(() => Shown("MarketDialog")));
+		Assert.Equal("No connection. Try again later.", Text("message"));
+		Assert.False(Shown("loadingPopUp"));
+		Assert.Equal("Challenge", Engine.SceneName);
+	}
+
 	// Another phone of the same account uploads a newer save (more coins, the magnet at level 2, a second character);
 	// the next launch finds the two saves different and asks which to keep.
 	[Theory]
