@@ -299,7 +299,7 @@ public class ChallengePrefab: AbstractPrefab {
 			// The opponent score is read only when the server reports done; the score key chosen
 			// depends on the user's role.
 			if(status.Equals("done")){
-				if(Core.Instance.challenge.isReceived){
+				if(!Core.Instance.challenge.isReceived){
 					object challengedScore;
 					if(AS.TryGetValue("Score_challenged", out challengedScore)){
 						Core.Instance.challenge.challScore = Convert.ToInt32(challengedScore);

@@ -251,8 +251,8 @@ public static class GameServer
 			if (req["ChallengedCollected"] != null) m.ChallengedCollected = true;
 			if (m.ChallengerCollected && m.ChallengedCollected) m.Status = "closed";
 		}
-		// Score_challenger / Score_challenged hold the score each role faces (the opponent's), as scoreSent reads them.
-		return Ok(new JsonObject { ["ChallengeID"] = m.ID, ["Status"] = m.Status, ["Score_challenger"] = m.ChallengedScore, ["Score_challenged"] = m.ChallengerScore });
+		// Score_challenger / Score_challenged hold each role's own score; scoreSent reads the opponent's.
+		return Ok(new JsonObject { ["ChallengeID"] = m.ID, ["Status"] = m.Status, ["Score_challenger"] = m.ChallengerScore, ["Score_challenged"] = m.ChallengedScore });
 	}
 
 	static (int, string) Ranking(string fbid, int score)
