@@ -89,7 +89,7 @@ public class BoostChoiceManager : AbstractManager
         this.SizeCharacter.Add("sushi_vecchio",  new Vector2(474, 562));
     }
 
-    void FixedUpdate()
+    void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {

@@ -92,10 +92,9 @@ public class ChallengeManager : AbstractManager {
 		}
 	}
 	/// <summary>
-	/// Escape is polled in FixedUpdate, so a key press that falls between physics steps can be
-	/// missed.
+	/// Escape, polled each frame, goes back to Start.
 	/// </summary>
-	void FixedUpdate () {
+	void Update () {
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			Application.LoadLevel("Start");

@@ -88,7 +88,7 @@ public class GameOverManager : AbstractManager
     /// <summary>
     /// Escape mirrors the main button: in challenge mode it goes to the challenge, otherwise home.
     /// </summary>
-    void FixedUpdate()
+    void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {

@@ -104,10 +104,8 @@ public class MarketManager : AbstractManager
         FileLog.Instance.Save();
     }
 
-    void FixedUpdate()
+    void Update()
     {
-        // GetKeyDown inside FixedUpdate can miss or repeat presses, because FixedUpdate does not
-        // run once per frame.
         if (Input.GetKeyDown(KeyCode.Escape))        
             EscButton();        
     }

@@ -595,7 +595,7 @@ public class RankingManager : AbstractManager
 			bCollider.SetActive(false);
 		}
 	}
-	private void FixedUpdate()
+	private void Update()
 	{
 		if(Input.GetKeyDown(KeyCode.Escape))
 		{

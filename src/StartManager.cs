@@ -132,7 +132,7 @@ public class StartManager : AbstractManager
 		dialog.setDelegate(CancelDialog);
 		overwriteDialog.setDelegate(CancelDialog);
 	}
-	void FixedUpdate() {
+	void Update() {
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			Dialog.setActive(true,TypeExitPopUp.ExitPopUp,Localization.Get("Leaving"), string.Empty);
