@@ -46,7 +46,7 @@ public class ChallengePrefab: AbstractPrefab {
 		if(challenge.challenger.username != null){
 			// Shortens the name to first name plus initial, for example "Mario Rossi Bianchi"
 			// gives "Mario R.".
-			string[] ss = challenge.challenger.username.Split(null);
+			string[] ss = challenge.challenger.username.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
 			string uname = string.Empty;
 			if(ss.Length > 1){
 				uname = ss[0] + " " + ss[1].Substring(0,1) + ".";

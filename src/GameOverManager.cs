@@ -176,7 +176,7 @@ public class GameOverManager : AbstractManager
 			string s = "[$app_non_users$]";
 			s = s.Replace("$","\"");
 			string[] data = Core.Instance.InviteFriends.ToArray();
-			FB.AppRequest(Localization.Get("FBplay"), null, null, null, null, null,Localization.Get("FBinvite"), callback);
+			FB.AppRequest(Localization.Get("FBplay"), null, Json.Deserialize(s) as List<object>, data, null, null,Localization.Get("FBinvite"), callback);
 		}
 		else
 		{
