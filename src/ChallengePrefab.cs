@@ -46,7 +46,7 @@ public class ChallengePrefab: AbstractPrefab {
 		if(challenge.challenger.username != null){
 			// Shortens the name to first name plus initial, for example "Mario Rossi Bianchi"
 			// gives "Mario R.".
-			string[] ss = challenge.challenger.username.Split(null);
+			string[] ss = challenge.challenger.username.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
 			string uname = string.Empty;
 			if(ss.Length > 1){
 				uname = ss[0] + " " + ss[1].Substring(0,1) + ".";
@@ -261,6 +261,7 @@ public class ChallengePrefab: AbstractPrefab {
 			// The gameplay scene loads only after the server confirms the ongoing status.
 			Application.LoadLevel("Gameplay");
 		}else{
+			((ChallengeManager) Core.Instance.manager).setLoadingPopUp(false);
 			gestioneErrore(response.Text);
 		}
 			
@@ -298,7 +299,7 @@ public class ChallengePrefab: AbstractPrefab {
 			// The opponent score is read only when the server reports done; the score key chosen
 			// depends on the user's role.
 			if(status.Equals("done")){
-				if(Core.Instance.challenge.isReceived){
+				if(!Core.Instance.challenge.isReceived){
 					object challengedScore;
 					if(AS.TryGetValue("Score_challenged", out challengedScore)){
 						Core.Instance.challenge.challScore = Convert.ToInt32(challengedScore);
@@ -386,6 +387,6 @@ public class ChallengePrefab: AbstractPrefab {
 	}
 	
 	private void gestioneErrore(string s){
-		Core.Instance.manager.marketDialog.setActive(true, Localization.Get(s), string.Empty);
+		Core.Instance.manager.marketDialog.setOkMessage(Localization.Get(s == string.Empty ? "NoConnection" : s));
 	}
 }

@@ -88,7 +88,7 @@ public class GameOverManager : AbstractManager
     /// <summary>
     /// Escape mirrors the main button: in challenge mode it goes to the challenge, otherwise home.
     /// </summary>
-    void FixedUpdate()
+    void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
@@ -176,7 +176,7 @@ public class GameOverManager : AbstractManager
 			string s = "[$app_non_users$]";
 			s = s.Replace("$","\"");
 			string[] data = Core.Instance.InviteFriends.ToArray();
-			FB.AppRequest(Localization.Get("FBplay"), null, null, null, null, null,Localization.Get("FBinvite"), callback);
+			FB.AppRequest(Localization.Get("FBplay"), null, Json.Deserialize(s) as List<object>, data, null, null,Localization.Get("FBinvite"), callback);
 		}
 		else
 		{
@@ -250,6 +250,8 @@ public class GameOverManager : AbstractManager
 			Facebook.FacebookDelegate feedCallBack = new Facebook.FacebookDelegate(FeedCallBack);
 			FB.Feed(Core.Instance.utente.ID, "http://api.game.example/user/fb", "My Score:  "+Core.Instance.utente.Score.ToString(), "Play with Jumping Sushi, Download the App: ", String.Empty, "http://api.game.example/images/img-condivisione.png",string.Empty, string.Empty, string.Empty, string.Empty,null, feedCallBack);
         }
+        else
+            GSCollider.SetActive(false);
     }
 	
 	private void FeedCallBack(FBResult response)

@@ -128,6 +128,32 @@ public class OnlineTests : Harness {
 		Assert.False(m.ranks[2].lblname.gameObject.activeSelf);
 	}
 
+	// A server that lost its users answers the friends ranking with an error: the no-connection dialog, then the local top ten.
+	[Fact]
+	public void RankingOnlineAnsweredWithAnErrorFallsBackToTheLocalRanking() {
+		Begin(online: true);
+		Assert.True(InScene("Start"));
+		GameServer.Start(Url);
+		Run("load Classifica");
+		Assert.True(RunUntil(() => Shown("btnConfirmTimeOut")));
+		Run("click btnConfirmTimeOut");
+		Assert.False(Shown("loading"));
+		Assert.Equal("tegole-ranking", SpriteOf("tegole"));
+		Assert.Equal("0", Text("score", 1));
+	}
+
+	// The score is shared once a screen; a second tap on the lantern leaves the screen uncovered.
+	[Fact]
+	public void GameOverShareTappedAgainLeavesTheScreenUncovered() {
+		Begin(online: true);
+		Assert.True(InScene("Start"));
+		Run("load GameOver", "click lanternaFb");
+		Assert.True(Until("Facebook: post"));
+		Assert.True(RunUntil(() => !Shown("Collider")));
+		Run("click lanternaFb");
+		Assert.False(RunUntil(() => Shown("Collider"), 2));
+	}
+
 	// The ranking's leaderboard button without a Google Play account: the load fails and says so.
 	[Fact]
 	public void LeaderboardButtonWithoutGooglePlayShowsTheLoadError() {
@@ -190,6 +216,24 @@ public class OnlineTests : Harness {
 		Run("click btnRefresh");
 		Assert.True(RunUntil(() => Shown("storico")));
 		Assert.Equal(new[] { "1", "0" }, new[] { Text("sYourLabel"), Text("sFriendLabel") });
+	}
+
+	// The server is gone when the accepted race is started: the no-connection message shows, with no loading popup over it.
+	[Fact]
+	public void ChallengeStartWithoutAnswerShowsTheErrorUncovered() {
+		Begin(online: true, seed: Friends);
+		Assert.True(InScene("Start"));
+		Api("newChallenge", "{\"ChallengerFBID\":\"" + Marco + "\",\"ChallengedFBID\":\"" + Me + "\"}");
+		Run("click btnSfidaAmico");
+		Assert.True(RunUntil(() => Shown("btnAccetta")));
+		Run("click btnAccetta");
+		Assert.True(RunUntil(() => Obj("corri").activeSelf));
+		GameServer.Stop();
+		Run("click btnCorri");
+		Assert.True(RunUntil(() => Shown("MarketDialog")));
+		Assert.Equal("No connection. Try again later.", Text("message"));
+		Assert.False(Shown("loadingPopUp"));
+		Assert.Equal("Challenge", Engine.SceneName);
 	}
 
 	// Another phone of the same account uploads a newer save (more coins, the magnet at level 2, a second character);
