@@ -229,14 +229,6 @@ public class GameplayManager : AbstractManager
 
 	private Player _player;
 
-	private static Dictionary<string, int> qt;
-
-	private static Dictionary<string, int> qu;
-
-	public GameplayManager()
-	{
-	}
-
 	public override void Init()
 	{
 	}
@@ -247,7 +239,7 @@ public class GameplayManager : AbstractManager
 		// With a 960 px high screen: topScreen is 480, gapSize is 240, jumpHeight is 106 - 480 +
 		// 120 = -254 and spawnPos is 106 - 480 + 240 = -134. The divisions are integer divisions.
 		topScreen = ResolutionData.Instance.mainScreen.height / 2;
-		sticksSpeed = 0.004f * (float)ResolutionData.Instance.mainScreen.height;
+		sticksSpeed = 0.004f * ResolutionData.Instance.mainScreen.height;
 		bottomScreen = topScreen * -1;
 		playerSprite = player.GetComponent<UISprite>();
 		_player = player.GetComponent<Player>();
@@ -264,8 +256,8 @@ public class GameplayManager : AbstractManager
 		cups = new List<AbstractCup>();
 		coins = new List<GameObject>();
 		sticks = new List<GameObject>();
-		backgroundBase.transform.localPosition = new Vector3(0f, (float)bottomScreen, 0f);
-		backgroundSpawnPos = (float)(bottomScreen + AltezzaDivBack[0]);
+		backgroundBase.transform.localPosition = new Vector3(0f, bottomScreen, 0f);
+		backgroundSpawnPos = bottomScreen + AltezzaDivBack[0];
 		nPattern = 0;
 		nPatternSpawned = 0;
 		ListaBackGround = new List<BackgroundPrefab>();
@@ -279,7 +271,7 @@ public class GameplayManager : AbstractManager
 		rightScreen = ResolutionData.Instance.mainScreen.width / 2;
 		leftScreen = rightScreen * -1;
 		gapSize = ResolutionData.Instance.mainScreen.height / 4;
-		jumpHeight = (float)(ResolutionData.Instance.mainScreen.height / 9 - ResolutionData.Instance.mainScreen.height / 2 + gapSize / 2);
+		jumpHeight = ResolutionData.Instance.mainScreen.height / 9 - ResolutionData.Instance.mainScreen.height / 2 + gapSize / 2;
 		spawnPos = ResolutionData.Instance.mainScreen.height / 9 - ResolutionData.Instance.mainScreen.height / 2 + gapSize;
 		setScreenLimit();
 		coinLabel.gameObject.SetActive(true);
@@ -287,7 +279,7 @@ public class GameplayManager : AbstractManager
 		scoreLabel.transform.localPosition = new Vector3(-150f, -28f, 0f);
 		CheckBoostinList();
 		AudioManager.Instance.PlayAudio(6, false, ClipType.Background, 0.5f);
-		base.Invoke("StartMusic", 1.9f);
+		Invoke("StartMusic", 1.9f);
 		for (int i = 0; i < 5; i++)
 		{
 			spawnBlock();
@@ -360,39 +352,39 @@ public class GameplayManager : AbstractManager
 		return tot;
 	}
 
-	private System.Collections.Generic.Dictionary<string, int> getPercentageBoost()
+	private Dictionary<string, int> getPercentageBoost()
 	{
-		System.Collections.Generic.Dictionary<string, int> dictionary = new System.Collections.Generic.Dictionary<string, int>();
+		Dictionary<string, int> percentages = new Dictionary<string, int>();
 		int totalCountBoost = getTotalCountBoost();
 		if (WasabiBoost)
 		{
-			dictionary.Add("Wasabi", getPercentage(true, totalCountBoost));
+			percentages.Add("Wasabi", getPercentage(true, totalCountBoost));
 		}
 		if (ScudoBoost)
 		{
-			dictionary.Add("Scudo", getPercentage(false, totalCountBoost));
+			percentages.Add("Scudo", getPercentage(false, totalCountBoost));
 		}
 		else
 		{
-			dictionary.Add("Scudo", 0);
+			percentages.Add("Scudo", 0);
 		}
 		if (MagneteBoost)
 		{
-			dictionary.Add("Magnete", getPercentage(false, totalCountBoost));
+			percentages.Add("Magnete", getPercentage(false, totalCountBoost));
 		}
 		else
 		{
-			dictionary.Add("Magnete", 0);
+			percentages.Add("Magnete", 0);
 		}
 		if (Monete2Boost)
 		{
-			dictionary.Add("Monetex2", getPercentage(false, totalCountBoost));
+			percentages.Add("Monetex2", getPercentage(false, totalCountBoost));
 		}
 		else
 		{
-			dictionary.Add("Monetex2", 0);
+			percentages.Add("Monetex2", 0);
 		}
-		return dictionary;
+		return percentages;
 	}
 
 	/// <summary>
@@ -403,26 +395,22 @@ public class GameplayManager : AbstractManager
 	private int getPercentage(bool isWasabi, int totale)
 	{
 		int result = 0;
-		int comparision = (isWasabi ? 1 : 0);
-		if (comparision != 0)
+		if (isWasabi)
 		{
-			if (comparision == 1)
+			switch (totale)
 			{
-				switch (totale)
-				{
-				case 31:
-					result = 100;
-					break;
-				case 54:
-					result = 57;
-					break;
-				case 77:
-					result = 40;
-					break;
-				case 100:
-					result = 31;
-					break;
-				}
+			case 31:
+				result = 100;
+				break;
+			case 54:
+				result = 57;
+				break;
+			case 77:
+				result = 40;
+				break;
+			case 100:
+				result = 31;
+				break;
 			}
 		}
 		else
@@ -446,19 +434,19 @@ public class GameplayManager : AbstractManager
 	private TipoBoost getBoostToSpawn()
 	{
 		TipoBoost tipo = TipoBoost.Wasabi;
-		System.Collections.Generic.Dictionary<string, int> percentageBoost = getPercentageBoost();
-		// Random.Range with int bounds excludes the upper one, so num is 0 to 98. Whatever falls
+		Dictionary<string, int> percentageBoost = getPercentageBoost();
+		// Random.Range with int bounds excludes the upper one, so roll is 0 to 98. Whatever falls
 		// past the wasabi, magnet and double-coin bands becomes a shield.
-		int num = UnityEngine.Random.Range(0, 99);
-		if (num < percentageBoost["Wasabi"])
+		int roll = UnityEngine.Random.Range(0, 99);
+		if (roll < percentageBoost["Wasabi"])
 		{
 			tipo = TipoBoost.Wasabi;
 		}
-		else if (num < percentageBoost["Wasabi"] + percentageBoost["Magnete"])
+		else if (roll < percentageBoost["Wasabi"] + percentageBoost["Magnete"])
 		{
 			tipo = TipoBoost.Magnete;
 		}
-		else if (num < percentageBoost["Wasabi"] + percentageBoost["Magnete"] + percentageBoost["Monetex2"])
+		else if (roll < percentageBoost["Wasabi"] + percentageBoost["Magnete"] + percentageBoost["Monetex2"])
 		{
 			tipo = TipoBoost.Monete2;
 		}
@@ -587,23 +575,19 @@ public class GameplayManager : AbstractManager
 	/// </summary>
 	public void spawnBlock()
 	{
-		TipoBoost tipo = TipoBoost.Wasabi;
 		if (boostCount >= 10)
 		{
-			tipo = getBoostToSpawn();
-			boostM.setSpriteName(tipo, isSushi);
+			boostM.setSpriteName(getBoostToSpawn(), isSushi);
 			boostM.setPosition();
 			boostCount = 0;
 		}
 		else
 		{
-			GameObject coin = getPooledCoin();
-			coin.GetComponent<Coin>().setPosition();
-			coin.GetComponent<UISpriteAnimation>().enabled = true;
+			GameObject pooledCoin = getPooledCoin();
+			pooledCoin.GetComponent<Coin>().setPosition();
+			pooledCoin.GetComponent<UISpriteAnimation>().enabled = true;
 		}
-		GameObject block = getPooledObject();
-		AbstractCup component = block.GetComponent<AbstractCup>();
-		component.setPosition();
+		getPooledObject().GetComponent<AbstractCup>().setPosition();
 		// spawnPos moves up one gapSize per cup, so cups stay evenly spaced.
 		spawnPos += gapSize;
 		updateLevel();
@@ -659,9 +643,9 @@ public class GameplayManager : AbstractManager
 			{
 				nPatternSpawned = 0;
 				// The divider uses the next pattern's index, so it shows the texture that follows.
-				GameObject pooledBackground2 = getPooledBackground(nPattern + 1, BackgroundType.Divisore);
-				SetPositionObject(pooledBackground2, 1, new Vector3(0f, backgroundSpawnPos, 0f), new Vector3(1f, 1f, 1f), false, background.transform);
-				pooledBackground2.SetActive(true);
+				GameObject divider = getPooledBackground(nPattern + 1, BackgroundType.Divisore);
+				SetPositionObject(divider, 1, new Vector3(0f, backgroundSpawnPos, 0f), new Vector3(1f, 1f, 1f), false, background.transform);
+				divider.SetActive(true);
 				backgroundSpawnPos += AltezzaDivBack[0];
 				nPattern++;
 			}
@@ -674,9 +658,9 @@ public class GameplayManager : AbstractManager
 			{
 				RemoveImgBgFromList(returnNameOfBG(nPattern - 1));
 			}
-			GameObject pooledBackground3 = getPooledBackground(nPattern, BackgroundType.Background);
-			SetPositionObject(pooledBackground3, 1, new Vector3(0f, backgroundSpawnPos, 0f), new Vector3(1f, 1f, 1f), false, background.transform);
-			pooledBackground3.SetActive(true);
+			GameObject pooledBackground = getPooledBackground(nPattern, BackgroundType.Background);
+			SetPositionObject(pooledBackground, 1, new Vector3(0f, backgroundSpawnPos, 0f), new Vector3(1f, 1f, 1f), false, background.transform);
+			pooledBackground.SetActive(true);
 			backgroundSpawnPos += AltezzaDivBack[1];
 			nPatternSpawned++;
 			if (LivelloLbl.gameObject.activeInHierarchy)
@@ -698,18 +682,18 @@ public class GameplayManager : AbstractManager
 		prefabAnimation(collidingCupAnim, namePrefix, benabled, loop, framePerSecond);
 		if (player.transform.localPosition.y < jumpHeight)
 		{
-			iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.6f, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompleted", "onCompleteTarget", base.gameObject));
+			iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.6f, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompleted", "onCompleteTarget", gameObject));
 		}
 		else
 		{
-			iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.12f, "isLocal", true, "easetype", "linear", "onComplete", "bounceCompletedScroll", "onCompleteTarget", base.gameObject));
+			iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.12f, "isLocal", true, "easetype", "linear", "onComplete", "bounceCompletedScroll", "onCompleteTarget", gameObject));
 		}
 	}
 
 	public void baseJump()
 	{
 		playerSound.PlaySound();
-		iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.6f, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompleted", "onCompleteTarget", base.gameObject));
+		iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.6f, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompleted", "onCompleteTarget", gameObject));
 	}
 
 	/// <summary>
@@ -754,7 +738,7 @@ public class GameplayManager : AbstractManager
 		if (!wasabiActive)
 		{
 			boostCount++;
-			iTween.MoveTo(background, iTween.Hash("y", background.transform.localPosition.y - (float)gapSize, "time", scrollTime, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompleted", "onCompleteTarget", base.gameObject));
+			iTween.MoveTo(background, iTween.Hash("y", background.transform.localPosition.y - gapSize, "time", scrollTime, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompleted", "onCompleteTarget", gameObject));
 		}
 	}
 
@@ -764,17 +748,17 @@ public class GameplayManager : AbstractManager
 		// zero, which snaps the target to a whole multiple of gapSize. Example: gapSize 240, level
 		// 1, y = -1000 gives (-1000 - 2880) / 240 = -16.17, truncated to -16, so the target is
 		// -3840.
-		int num = (int)((background.transform.localPosition.y - (float)(gapSize * boostPower * Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Wasabi))) / (float)gapSize);
-		iTween.MoveTo(background, iTween.Hash("y", num * gapSize, "time", 1.3f * (float)Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Wasabi), "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompletedWas", "onCompleteTarget", base.gameObject));
+		int targetGaps = (int)((background.transform.localPosition.y - gapSize * boostPower * Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Wasabi)) / gapSize);
+		iTween.MoveTo(background, iTween.Hash("y", targetGaps * gapSize, "time", 1.3f * Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Wasabi), "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompletedWas", "onCompleteTarget", gameObject));
 	}
 
 	private void bounceCompletedCannon()
 	{
 		// The cannon scrolls 37 gaps per cannon level, taking 2.75 s per level. Level 2 gives 74
 		// gaps over 5.5 s.
-		int num = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Cannon) * 37;
-		float num2 = (float)Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Cannon) * 2.75f;
-		iTween.MoveTo(background, iTween.Hash("y", background.transform.localPosition.y - (float)(num * gapSize), "time", num2, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompletedCan", "onCompleteTarget", base.gameObject));
+		int gaps = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Cannon) * 37;
+		float time = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Cannon) * 2.75f;
+		iTween.MoveTo(background, iTween.Hash("y", background.transform.localPosition.y - gaps * gapSize, "time", time, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompletedCan", "onCompleteTarget", gameObject));
 	}
 
 	private void bounceCompletedCan()
@@ -811,11 +795,11 @@ public class GameplayManager : AbstractManager
 		prefabAnimation(collidingCupAnim, namePrefix, benabled, loop, framePerSecond);
 		if (player.transform.localPosition.y < jumpHeight)
 		{
-			iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.22f, "isLocal", true, "easetype", "linear", "onComplete", "ScrollBackgroundNVolte", "onCompleteParams", Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.SaltoX2), "onCompleteTarget", base.gameObject));
+			iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.22f, "isLocal", true, "easetype", "linear", "onComplete", "ScrollBackgroundNVolte", "onCompleteParams", Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.SaltoX2), "onCompleteTarget", gameObject));
 		}
 		else
 		{
-			iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.12f, "isLocal", true, "easetype", "linear", "onComplete", "ScrollBackgroundNVolte", "onCompleteParams", Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.SaltoX2) + 1, "onCompleteTarget", base.gameObject));
+			iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.12f, "isLocal", true, "easetype", "linear", "onComplete", "ScrollBackgroundNVolte", "onCompleteParams", Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.SaltoX2) + 1, "onCompleteTarget", gameObject));
 		}
 	}
 
@@ -825,7 +809,7 @@ public class GameplayManager : AbstractManager
 	/// </summary>
 	public void ScrollBackgroundNVolte(int n)
 	{
-		iTween.MoveTo(background, iTween.Hash("y", background.transform.localPosition.y - (float)(gapSize * n), "time", scrollTime * 0.55f * (float)n, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompleted", "onCompleteTarget", base.gameObject));
+		iTween.MoveTo(background, iTween.Hash("y", background.transform.localPosition.y - gapSize * n, "time", scrollTime * 0.55f * n, "isLocal", true, "easetype", "easeOutQuad", "onComplete", "bounceCompleted", "onCompleteTarget", gameObject));
 	}
 
 	/// <summary>
@@ -1056,13 +1040,13 @@ public class GameplayManager : AbstractManager
 	{
 		StartMusic();
 		animazioneBoost.gameObject.SetActive(true);
-		player.transform.localPosition = new Vector3(0f, (float)bottomScreen, 0f);
+		player.transform.localPosition = new Vector3(0f, bottomScreen, 0f);
 		ActivateBlockCollider(false);
 		_player.setAnimationAndSprite(Core.Instance.utente.CharacterChoose);
 		player.SetActive(true);
 		caughtBySticks = false;
 		player.collider2D.isTrigger = false;
-		iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.3f, "isLocal", true, "easetype", "linear", "onComplete", "ScrollBackgroundNVolte", "onCompleteParams", 2, "onCompleteTarget", base.gameObject));
+		iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "time", 0.3f, "isLocal", true, "easetype", "linear", "onComplete", "ScrollBackgroundNVolte", "onCompleteParams", 2, "onCompleteTarget", gameObject));
 		backgroundMovement = false;
 		Invoke("SpawnStickAfterRess", 15f);
 	}
@@ -1088,13 +1072,13 @@ public class GameplayManager : AbstractManager
 	{
 		StartCoroutine("CannonTimer");
 		menuCannon.SetActive(true);
-		cannon.transform.localPosition = new Vector3(0f, (float)bottomScreen, 0f);
-		player.transform.localPosition = new Vector3(0f, (float)(bottomScreen + 280), 0f);
+		cannon.transform.localPosition = new Vector3(0f, bottomScreen, 0f);
+		player.transform.localPosition = new Vector3(0f, bottomScreen + 280, 0f);
 		cannon.SetActive(true);
-		int levelByTipoBoost = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Cannon);
-		cannonPriceLabel.text = prezzoCannone[levelByTipoBoost - 1].ToString();
-		cannonInfoLabel.text = Localization.Get("Cannon") + 1000 * levelByTipoBoost + " m? ( " + Localization.Get("Cannone") + "lv." + levelByTipoBoost + " )";
-		if (Core.Instance.utente.money < prezzoCannone[levelByTipoBoost - 1])
+		int cannonLevel = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Cannon);
+		cannonPriceLabel.text = prezzoCannone[cannonLevel - 1].ToString();
+		cannonInfoLabel.text = Localization.Get("Cannon") + 1000 * cannonLevel + " m? ( " + Localization.Get("Cannone") + "lv." + cannonLevel + " )";
+		if (Core.Instance.utente.money < prezzoCannone[cannonLevel - 1])
 		{
 			cannonButton.GetComponent<BoxCollider>().enabled = false;
 			cannonButton.GetComponent<UISprite>().color = new Color32(128, 128, 128, byte.MaxValue);
@@ -1115,9 +1099,8 @@ public class GameplayManager : AbstractManager
 		StopCoroutine("CannonTimer");
 		menuCannon.SetActive(false);
 		cannonTimer.text = "5 sec";
-		int num = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Cannon);
-		num--;
-		Core.Instance.utente.money -= prezzoCannone[num];
+		int cannonLevel = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Cannon);
+		Core.Instance.utente.money -= prezzoCannone[cannonLevel - 1];
 		FileLog.Instance.Save();
 		startGameCannon();
 	}
@@ -1177,7 +1160,7 @@ public class GameplayManager : AbstractManager
 		}
 		// The launch waits 0.4 s. On start, startCannon clears pause, and on completion the long
 		// cannon scroll begins.
-		iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "delay", 0.4f, "time", 0.2f, "isLocal", true, "easetype", "linear", "onStart", "startCannon", "onStartTarget", base.gameObject, "onComplete", "bounceCompletedCannon", "onCompleteTarget", base.gameObject));
+		iTween.MovePlayer(player, iTween.Hash("y", jumpLimit, "delay", 0.4f, "time", 0.2f, "isLocal", true, "easetype", "linear", "onStart", "startCannon", "onStartTarget", gameObject, "onComplete", "bounceCompletedCannon", "onCompleteTarget", gameObject));
 	}
 
 	public void startCannon()
@@ -1192,64 +1175,64 @@ public class GameplayManager : AbstractManager
 	/// </summary>
 	public void updateLevel()
 	{
-		int num = (int)(scoreObjectPosition.position.y * -54.5f);
-		if (num > 450 && num < 2750 && level == 1)
+		int metres = (int)(scoreObjectPosition.position.y * -54.5f);
+		if (metres > 450 && metres < 2750 && level == 1)
 		{
 			level = 2;
 			levelup = true;
 			scrollTime = 0.425f;
 			prefabAnimation(geishaAnim, "geisha", true, false, 7);
 		}
-		else if (num > 2750 && num < 4000 && level == 2)
+		else if (metres > 2750 && metres < 4000 && level == 2)
 		{
 			level = 3;
 			levelup = true;
 			scrollTime = 0.4f;
 			prefabAnimation(geishaAnim, "geisha", true, false, 7);
 		}
-		else if (num > 4000 && num < 6000 && level == 3)
+		else if (metres > 4000 && metres < 6000 && level == 3)
 		{
 			level = 4;
 			levelup = true;
 			scrollTime = 0.375f;
 			prefabAnimation(geishaAnim, "geisha", true, false, 7);
 		}
-		else if (num > 6000 && num < 8000 && level == 4)
+		else if (metres > 6000 && metres < 8000 && level == 4)
 		{
 			level = 5;
 			levelup = true;
 			scrollTime = 0.35f;
 			prefabAnimation(geishaAnim, "geisha", true, false, 7);
 		}
-		else if (num > 8000 && num < 10000 && level == 5)
+		else if (metres > 8000 && metres < 10000 && level == 5)
 		{
 			level = 6;
 			levelup = true;
 			scrollTime = 0.325f;
 			prefabAnimation(geishaAnim, "geisha", true, false, 7);
 		}
-		else if (num > 12000 && num < 14000 && level == 6)
+		else if (metres > 12000 && metres < 14000 && level == 6)
 		{
 			level = 7;
 			levelup = true;
 			scrollTime = 0.3f;
 			prefabAnimation(geishaAnim, "geisha", true, false, 7);
 		}
-		else if (num > 14000 && num < 16000 && level == 7)
+		else if (metres > 14000 && metres < 16000 && level == 7)
 		{
 			level = 8;
 			levelup = true;
 			scrollTime = 0.275f;
 			prefabAnimation(geishaAnim, "geisha", true, false, 7);
 		}
-		else if (num > 16000 && num < 18000 && level == 8)
+		else if (metres > 16000 && metres < 18000 && level == 8)
 		{
 			level = 9;
 			levelup = true;
 			scrollTime = 0.25f;
 			prefabAnimation(geishaAnim, "geisha", true, false, 7);
 		}
-		else if (level == 9 && num > 18000)
+		else if (level == 9 && metres > 18000)
 		{
 			level = 10;
 			levelup = true;
@@ -1378,15 +1361,15 @@ public class GameplayManager : AbstractManager
 	/// </summary>
 	private GameObject getPooledObject()
 	{
-		int num = UnityEngine.Random.Range(0, 99);
-		if (num < brokenCupRate)
+		int brokenRoll = UnityEngine.Random.Range(0, 99);
+		if (brokenRoll < brokenCupRate)
 		{
-			int num2 = 50;
+			int doubleJumpRoll = 50;
 			if (Saltox2Boost)
 			{
-				num2 = UnityEngine.Random.Range(0, 99);
+				doubleJumpRoll = UnityEngine.Random.Range(0, 99);
 			}
-			if (num2 < 50)
+			if (doubleJumpRoll < 50)
 			{
 				for (int i = 0; i < cups.Count; i++)
 				{
@@ -1397,13 +1380,13 @@ public class GameplayManager : AbstractManager
 						return cups[i].gameObject;
 					}
 				}
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(block);
-				AbstractCup component = gameObject.GetComponent<AbstractCup>();
-				component.muovo = false;
-				component.setAnimation(TipoTazzina.TazzinaSaltox2);
-				cups.Add(component);
-				gameObject.SetActive(false);
-				return gameObject;
+				GameObject doubleJumpObject = (GameObject)UnityEngine.Object.Instantiate(block);
+				AbstractCup doubleJumpCup = doubleJumpObject.GetComponent<AbstractCup>();
+				doubleJumpCup.muovo = false;
+				doubleJumpCup.setAnimation(TipoTazzina.TazzinaSaltox2);
+				cups.Add(doubleJumpCup);
+				doubleJumpObject.SetActive(false);
+				return doubleJumpObject;
 			}
 			for (int j = 0; j < cups.Count; j++)
 			{
@@ -1414,18 +1397,18 @@ public class GameplayManager : AbstractManager
 					return cups[j].gameObject;
 				}
 			}
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(block);
-			AbstractCup component2 = gameObject2.GetComponent<AbstractCup>();
-			component2.setAnimation(TipoTazzina.TazzinaRotta);
-			cups.Add(component2);
-			gameObject2.SetActive(false);
-			return gameObject2;
+			GameObject brokenObject = (GameObject)UnityEngine.Object.Instantiate(block);
+			AbstractCup brokenCup = brokenObject.GetComponent<AbstractCup>();
+			brokenCup.setAnimation(TipoTazzina.TazzinaRotta);
+			cups.Add(brokenCup);
+			brokenObject.SetActive(false);
+			return brokenObject;
 		}
-		int num3 = UnityEngine.Random.Range(0, 99);
-		if (num3 < movingCupRate)
+		int movingRoll = UnityEngine.Random.Range(0, 99);
+		if (movingRoll < movingCupRate)
 		{
-			int num4 = UnityEngine.Random.Range(0, 99);
-			if (num4 < movingHorizontalRate)
+			int horizontalRoll = UnityEngine.Random.Range(0, 99);
+			if (horizontalRoll < movingHorizontalRate)
 			{
 				for (int k = 0; k < cups.Count; k++)
 				{
@@ -1437,14 +1420,14 @@ public class GameplayManager : AbstractManager
 						return cups[k].gameObject;
 					}
 				}
-				GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(block);
-				AbstractCup component3 = gameObject3.GetComponent<AbstractCup>();
-				component3.muovo = true;
-				component3.horiz = true;
-				component3.setAnimation(TipoTazzina.TazzinaNormale);
-				cups.Add(component3);
-				gameObject3.SetActive(false);
-				return gameObject3;
+				GameObject horizontalObject = (GameObject)UnityEngine.Object.Instantiate(block);
+				AbstractCup horizontalCup = horizontalObject.GetComponent<AbstractCup>();
+				horizontalCup.muovo = true;
+				horizontalCup.horiz = true;
+				horizontalCup.setAnimation(TipoTazzina.TazzinaNormale);
+				cups.Add(horizontalCup);
+				horizontalObject.SetActive(false);
+				return horizontalObject;
 			}
 			for (int l = 0; l < cups.Count; l++)
 			{
@@ -1456,14 +1439,14 @@ public class GameplayManager : AbstractManager
 					return cups[l].gameObject;
 				}
 			}
-			GameObject gameObject4 = (GameObject)UnityEngine.Object.Instantiate(block);
-			AbstractCup component4 = gameObject4.GetComponent<AbstractCup>();
-			component4.muovo = true;
-			component4.horiz = false;
-			component4.setAnimation(TipoTazzina.TazzinaNormale);
-			cups.Add(component4);
-			gameObject4.SetActive(false);
-			return gameObject4;
+			GameObject verticalObject = (GameObject)UnityEngine.Object.Instantiate(block);
+			AbstractCup verticalCup = verticalObject.GetComponent<AbstractCup>();
+			verticalCup.muovo = true;
+			verticalCup.horiz = false;
+			verticalCup.setAnimation(TipoTazzina.TazzinaNormale);
+			cups.Add(verticalCup);
+			verticalObject.SetActive(false);
+			return verticalObject;
 		}
 		for (int m = 0; m < cups.Count; m++)
 		{
@@ -1474,13 +1457,13 @@ public class GameplayManager : AbstractManager
 				return cups[m].gameObject;
 			}
 		}
-		GameObject gameObject5 = (GameObject)UnityEngine.Object.Instantiate(block);
-		AbstractCup component5 = gameObject5.GetComponent<AbstractCup>();
-		component5.muovo = false;
-		component5.setAnimation(TipoTazzina.TazzinaNormale);
-		cups.Add(component5);
-		gameObject5.SetActive(false);
-		return gameObject5;
+		GameObject plainObject = (GameObject)UnityEngine.Object.Instantiate(block);
+		AbstractCup plainCup = plainObject.GetComponent<AbstractCup>();
+		plainCup.muovo = false;
+		plainCup.setAnimation(TipoTazzina.TazzinaNormale);
+		cups.Add(plainCup);
+		plainObject.SetActive(false);
+		return plainObject;
 	}
 
 	private GameObject getPooledSticks()
@@ -1492,10 +1475,10 @@ public class GameplayManager : AbstractManager
 				return sticks[i];
 			}
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(stick);
-		sticks.Add(gameObject);
-		gameObject.SetActive(false);
-		return gameObject;
+		GameObject newStick = (GameObject)UnityEngine.Object.Instantiate(stick);
+		sticks.Add(newStick);
+		newStick.SetActive(false);
+		return newStick;
 	}
 
 	/// <summary>
@@ -1525,13 +1508,13 @@ public class GameplayManager : AbstractManager
 		{
 			RemoveImgBgFromList(returnNameOfBG(nPattern - 1));
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(prefabBackground) as GameObject;
-		BackgroundPrefab component = gameObject.GetComponent<BackgroundPrefab>();
-		component.nPattern = numeroPattern;
-		component.setBackgroundType(type, getImmagineBackGround(returnNameOfBG(numeroPattern)));
-		ListaBackGround.Add(component);
-		gameObject.SetActive(false);
-		return component.gameObject;
+		GameObject newTile = UnityEngine.Object.Instantiate(prefabBackground) as GameObject;
+		BackgroundPrefab tile = newTile.GetComponent<BackgroundPrefab>();
+		tile.nPattern = numeroPattern;
+		tile.setBackgroundType(type, getImmagineBackGround(returnNameOfBG(numeroPattern)));
+		ListaBackGround.Add(tile);
+		newTile.SetActive(false);
+		return tile.gameObject;
 	}
 
 	public void LoadTexture(int numeroPattern)
@@ -1541,9 +1524,7 @@ public class GameplayManager : AbstractManager
 
 	private string returnNameOfBG(int numeroPattern)
 	{
-		string text = string.Empty;
-		text = "sfondo" + (numeroPattern + 1);
-		return text;
+		return "sfondo" + (numeroPattern + 1);
 	}
 
 	/// <summary>
@@ -1600,10 +1581,10 @@ public class GameplayManager : AbstractManager
 				return coins[i];
 			}
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(coin);
-		coins.Add(gameObject);
-		gameObject.SetActive(false);
-		return gameObject;
+		GameObject newCoin = (GameObject)UnityEngine.Object.Instantiate(coin);
+		coins.Add(newCoin);
+		newCoin.SetActive(false);
+		return newCoin;
 	}
 
 	public void prefabAnimation(UISpriteAnimation sprAnim, string namePrefix, bool benabled, bool loop, int framePerSecond)
@@ -1620,15 +1601,15 @@ public class GameplayManager : AbstractManager
 	/// Each pass sets boostCount to zero, so no boost is scheduled to spawn while one is active.
 	/// The fade-out starts once, when three seconds or fewer remain.
 	/// </summary>
-	public IEnumerator tempo1(BoostManager man, TipoBoost type)
+	public IEnumerator tempoBoost(BoostManager man, TipoBoost type)
 	{
-		bool isTimeToKillSimone = true;
+		bool fadePending = true;
 		while (timerBoostForPausa > 0)
 		{
-			if (timerBoostForPausa <= 3 && isTimeToKillSimone)
+			if (timerBoostForPausa <= 3 && fadePending)
 			{
 				animazioneBoost.gameObject.GetComponent<TweenAlpha>().PlayForward();
-				isTimeToKillSimone = false;
+				fadePending = false;
 			}
 			boostCount = 0;
 			yield return StartCoroutine(tempo(man, type));

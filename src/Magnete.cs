@@ -32,7 +32,7 @@ public class Magnete
             manager.player.GetComponent<Player>().setAnimation("scudo_attivo", new Color32(150, 191, 49, 255));
             // Owned level times 5 minus 1, so level 2 gives 9; an unowned boost (-1) gives -6.
             manager.timerBoostForPausa = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Magnete) * 5 - 1;
-            manager.StartCoroutine(manager.tempo1(obj.GetComponent<BoostManager>(), TipoBoost.Magnete));
+            manager.StartCoroutine(manager.tempoBoost(obj.GetComponent<BoostManager>(), TipoBoost.Magnete));
         }
     }
 }

@@ -30,7 +30,7 @@ public class Monete2
             manager.player.GetComponent<Player>().setAnimation("scudo_attivo", new Color32(250, 190, 43, 255));
             // Same duration rule as the other boosts: level times 5 minus 1.
             manager.timerBoostForPausa = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Monete2) * 5 - 1;
-            manager.StartCoroutine(manager.tempo1(obj.GetComponent<BoostManager>(), TipoBoost.Monete2));
+            manager.StartCoroutine(manager.tempoBoost(obj.GetComponent<BoostManager>(), TipoBoost.Monete2));
         }
     }
     

@@ -8,8 +8,8 @@ public class Player : MonoBehaviour
 {
     public GameplayManager gameplayManager;
     private Vector3 wantedPos;
-    private Vector3 MagicNumber;
-    private Vector3 Stocazzo;
+    private Vector3 smoothedTilt;
+    private Vector3 tiltOffset;
     public UISprite boost;
     public UISpriteAnimation boostAnim;
     public GameObject wasabiAnimation;
@@ -22,8 +22,8 @@ public class Player : MonoBehaviour
         gameplayManager = Core.Instance.manager as GameplayManager;
         dicPlayerPick = new Dictionary<string,Vector2>();
         InitDicSizePick();
-        MagicNumber = new Vector3();
-        Stocazzo = new Vector3(0, 0, 0);
+        smoothedTilt = new Vector3();
+        tiltOffset = new Vector3(0, 0, 0);
         
 
     }
@@ -38,19 +38,19 @@ public class Player : MonoBehaviour
              if (!gameplayManager.caughtBySticks)
              {
 
-                 // Low-pass filtering of the accelerometer relative to the Stocazzo offset smooths
+                 // Low-pass filtering of the accelerometer relative to tiltOffset smooths
                  // out jitter; the blend grows with the frame time.
-                 MagicNumber = Vector3.Lerp(MagicNumber, Input.acceleration - Stocazzo, Time.deltaTime);
+                 smoothedTilt = Vector3.Lerp(smoothedTilt, Input.acceleration - tiltOffset, Time.deltaTime);
                  // Scales the tilt into the range -1..1; x at 0.4 or more saturates at 1.
-                 GetAxisH = Mathf.Clamp(MagicNumber.x * 2.5f, -1f, 1f);
+                 GetAxisH = Mathf.Clamp(smoothedTilt.x * 2.5f, -1f, 1f);
 
                  // Clamping the filter state limits how far the smoothing can lag, so reversing
                  // the tilt responds faster. This happens after GetAxisH is computed, so it
                  // affects the next frame.
-                 if (MagicNumber.x < -0.22f)
-                     MagicNumber.x = -0.22f;
-                 else if (MagicNumber.x > 0.23f)
-                     MagicNumber.x = 0.23f;
+                 if (smoothedTilt.x < -0.22f)
+                     smoothedTilt.x = -0.22f;
+                 else if (smoothedTilt.x > 0.23f)
+                     smoothedTilt.x = 0.23f;
 
                  wantedPos.x = GetAxisH;
                  wantedPos.y = this.gameObject.transform.position.y;

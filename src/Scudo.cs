@@ -30,7 +30,7 @@ public class Scudo
             manager.player.GetComponent<Player>().setAnimation("scudo_attivo", new Color32(41, 235, 226, 255));
             // Level times 5 minus 1 gives the pause-timer value, so level 3 gives 14.
             manager.timerBoostForPausa = Core.Instance.utente.listaBoost.getLevelByTipoBoost(TipoBoost.Scudo) * 5 - 1;
-            manager.StartCoroutine(manager.tempo1(obj.GetComponent<BoostManager>(), TipoBoost.Scudo));
+            manager.StartCoroutine(manager.tempoBoost(obj.GetComponent<BoostManager>(), TipoBoost.Scudo));
         }
     }
 }
