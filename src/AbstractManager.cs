@@ -55,7 +55,6 @@ public abstract class AbstractManager : MonoBehaviour {
 	//Lancia la progress bar
 	public void goProgressBar()
 	{
-        string s = Application.loadedLevelName;
         // Checks the index before the array reference, so a missing array throws rather than being
         // skipped.
         if (loadingBarIndex < loadingBar.Length && !((object)loadingBar).Equals(null))
@@ -116,7 +115,7 @@ public abstract class AbstractManager : MonoBehaviour {
 
     public void buyNoAds()
     {
-        marketDialog.setMessage(string.Empty, Localization.Get("Purchase_confirmation"), "noads_market", new UnityEngine.Vector2(362, 360));
+        marketDialog.setMessage(string.Empty, Localization.Get("Purchase_confirmation"), "noads_market", new Vector2(362, 360));
     }
     public void showAchievements()
     {
@@ -410,14 +409,14 @@ public abstract class AbstractManager : MonoBehaviour {
     {
         // Status 1000 is handled as no connection in every callback here; any other status
         // continues the chain.
-        if (response.Status != 1000)
+        if (response.Status != BSResponse.NoAnswer)
         {
-            bool RegisterError, exist;
-            Core.Instance.utente.Deserialize(GSJson.Deserialize(response.Text), out RegisterError, out exist);
+            bool isAvatarUpdated, isRegistered;
+            Core.Instance.utente.Deserialize(GSJson.Deserialize(response.Text), out isAvatarUpdated, out isRegistered);
 
             // The next step depends on the server reply: unknown user registers, a user with
-            // RegisterError set goes to friends, anyone else updates the avatar first.
-            if (!exist)
+            // isAvatarUpdated set goes to friends, anyone else updates the avatar first.
+            if (!isRegistered)
             {
                 if (richiesta == RequestSequence.UserData)
                 {
@@ -427,7 +426,7 @@ public abstract class AbstractManager : MonoBehaviour {
             }
             else
             {
-                if (!RegisterError)
+                if (!isAvatarUpdated)
                 {
                     if (richiesta == RequestSequence.UserData)
                     {
@@ -456,7 +455,7 @@ public abstract class AbstractManager : MonoBehaviour {
 
     private void AvatarCallBack(BSResponse response)
     {
-        if (response.Status != 1000)
+        if (response.Status != BSResponse.NoAnswer)
         {
             if (richiesta == RequestSequence.UserUpdate)
             {
@@ -473,7 +472,7 @@ public abstract class AbstractManager : MonoBehaviour {
 
     private void RegisterCallback(BSResponse response)
     {
-        if (response.Status != 1000)
+        if (response.Status != BSResponse.NoAnswer)
         {
             Dictionary<string, object> error = GSJson.Deserialize(response.Text) as Dictionary<string, object>;
             object ErrorJson;
@@ -550,7 +549,7 @@ public abstract class AbstractManager : MonoBehaviour {
 
     private void CheckFriendCallBack(BSResponse response)
     {
-        if (response.Status != 1000)
+        if (response.Status != BSResponse.NoAnswer)
         {
             if (richiesta == RequestSequence.Fine)
             {
@@ -617,8 +616,7 @@ public abstract class AbstractManager : MonoBehaviour {
             else f = null;
 
        }
-        object myObject = data;
-        Core.Instance.utente.DeserializeFromFB(myObject);
+        Core.Instance.utente.DeserializeFromFB(data);
      }
 
     void OnHideUnity(bool isGameShown)

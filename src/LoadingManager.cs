@@ -50,7 +50,7 @@ public class LoadingManager : AbstractManager
             Core.Instance.isConnected = true;            
             // The version check always uses the "androidVersion" endpoint, and the reply is
             // compared in versionCallBack.
-            HTTPRequest.Instance.Send("androidVersion",MetodoHTTP.GET,null,string.Empty,versionCallBack,new HTTPRequest.ErrorServer(ErrorCallBack),false);    
+            HTTPRequest.Instance.Send("androidVersion",MetodoHTTP.GET,null,string.Empty,versionCallBack,ErrorCallBack,false);    
         }
         else 
         {
@@ -63,24 +63,24 @@ public class LoadingManager : AbstractManager
     public void versionCallBack(BSResponse response)
     {
         goProgressBar();
-        // If the reply is not a JSON object (an error page, no answer), musRes is null and the game
+        // If the reply is not a JSON object (an error page, no answer), result is null and the game
         // starts offline, as when the server cannot be reached.
-        Dictionary<string, object> musRes = GSJson.Deserialize(response.Text) as Dictionary<string, object>;
-        if (musRes == null)
+        Dictionary<string, object> result = GSJson.Deserialize(response.Text) as Dictionary<string, object>;
+        if (result == null)
         {
             Core.Instance.isConnected = false;
             initLoading(false);
             return;
         }
-        object obj;
-        string v = string.Empty;
-        if (musRes.TryGetValue("Version", out obj))
+        object value;
+        string version = string.Empty;
+        if (result.TryGetValue("Version", out value))
         {
-            v = Convert.ToString(obj);
+            version = Convert.ToString(value);
         }        
-        // A missing "Version" leaves v empty, which never equals the constant, so the player gets
+        // A missing "Version" leaves version empty, which never equals the constant, so the player gets
         // the new-version popup rather than a silent start.
-        if(v.Equals(iOSVersion))
+        if(version.Equals(iOSVersion))
             Core.Instance.initSocial();   
         else
             Core.Instance.showNewVersionPopup();
@@ -257,7 +257,7 @@ public class LoadingManager : AbstractManager
             // The user and friend data must be filled in before the request, because the query
             // uses utente.ID, which DispatchLogCallBack sets.
             DispatchLogCallBack(response);
-            HTTPRequest.Instance.Send("User", MetodoHTTP.GET, null, "?FBID=" + Core.Instance.utente.ID, SendDataCallBack, new HTTPRequest.ErrorServer(ErrorCallBack), false);
+            HTTPRequest.Instance.Send("User", MetodoHTTP.GET, null, "?FBID=" + Core.Instance.utente.ID, SendDataCallBack, ErrorCallBack, false);
         }
         else
         {
@@ -281,16 +281,16 @@ public class LoadingManager : AbstractManager
     {
         // Status 1000 is treated as a connection failure throughout this file. Every other status
         // is parsed as data.
-        if(response.Status != 1000)
+        if(response.Status != BSResponse.NoAnswer)
         {
-        bool flag, flag2;
-        Core.Instance.utente.Deserialize(GSJson.Deserialize(response.Text), out flag, out flag2);
-        // flag2 false means the user is not registered yet. flag false means a registered user
+        bool isAvatarUpdated, isRegistered;
+        Core.Instance.utente.Deserialize(GSJson.Deserialize(response.Text), out isAvatarUpdated, out isRegistered);
+        // isRegistered false means the user is not registered yet. isAvatarUpdated false means a registered user
         // whose avatar data still needs updating. Both branches end in SendFriendToServer.
-        if (!flag2)
-            HTTPRequest.Instance.Send("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, new HTTPRequest.ErrorServer(ErrorCallBack), false);
-        else if (!flag)
-            HTTPRequest.Instance.Send("UpdateUserData", MetodoHTTP.POST, Core.Instance.utente.SerializeForAvatar(), null, AvatarCallBack, new HTTPRequest.ErrorServer(ErrorCallBack), false);
+        if (!isRegistered)
+            HTTPRequest.Instance.Send("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, ErrorCallBack, false);
+        else if (!isAvatarUpdated)
+            HTTPRequest.Instance.Send("UpdateUserData", MetodoHTTP.POST, Core.Instance.utente.SerializeForAvatar(), null, AvatarCallBack, ErrorCallBack, false);
         else
             SendFriendToServer();
         }
@@ -302,7 +302,7 @@ public class LoadingManager : AbstractManager
 
     void AvatarCallBack(BSResponse response)
     {
-        if (response.Status != 1000)        
+        if (response.Status != BSResponse.NoAnswer)        
             SendFriendToServer();
         else         
             Dialog.setActive(true, TypeExitPopUp.TimeOutJusApi, Localization.Get("NoConnection"), string.Empty);        
@@ -310,13 +310,13 @@ public class LoadingManager : AbstractManager
 
     void RegisterCallback(BSResponse response)
     {
-        if (response.Status != 1000)
+        if (response.Status != BSResponse.NoAnswer)
         {
-            Dictionary<string, object> dictionary = GSJson.Deserialize(response.Text) as Dictionary<string, object>;
-            object obj;
-            if (dictionary.TryGetValue("Error", out obj))
+            Dictionary<string, object> result = GSJson.Deserialize(response.Text) as Dictionary<string, object>;
+            object error;
+            if (result.TryGetValue("Error", out error))
             {
-                string message = obj as string;
+                string message = error as string;
                 switch (message)
                 {
                     case "Email_already_exist":
@@ -329,7 +329,7 @@ public class LoadingManager : AbstractManager
                         if (email != Core.Instance.utente.email)
                         {
                             Core.Instance.utente.email = email;
-                            HTTPRequest.Instance.Send("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, new HTTPRequest.ErrorServer(ErrorCallBack), false);
+                            HTTPRequest.Instance.Send("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, ErrorCallBack, false);
                             break;
                         }
                         goto default;
@@ -352,7 +352,7 @@ public class LoadingManager : AbstractManager
 
     void UpdateCallback(BSResponse response)
     {
-        if (response.Status != 1000)
+        if (response.Status != BSResponse.NoAnswer)
             SendFriendToServer();        
         else 
             Dialog.setActive(true, TypeExitPopUp.TimeOutJusApi, Localization.Get("NoConnection"), string.Empty);        
@@ -373,7 +373,7 @@ public class LoadingManager : AbstractManager
             friends[i] = Core.Instance.amici[i].ID;
         map.Add("Friends", friends);
         byte[] data = GSJson.Serialize(map);
-        HTTPRequest.Instance.Send("Friends", MetodoHTTP.POST, data, null, CheckFriendCallBack, new HTTPRequest.ErrorServer(ErrorCallBack), false);
+        HTTPRequest.Instance.Send("Friends", MetodoHTTP.POST, data, null, CheckFriendCallBack, ErrorCallBack, false);
     }
 
     /// <summary>
@@ -400,29 +400,27 @@ public class LoadingManager : AbstractManager
     /// <param name="response"></param>
     static void DispatchLogCallBack(String response)
     {
-        Dictionary<string, object> musRes = GSJson.Deserialize(response) as Dictionary<string, object>;
+        Dictionary<string, object> result = GSJson.Deserialize(response) as Dictionary<string, object>;
 
-        object obj;
-        List<object> list = new List<object>();
+        object friends;
+        List<object> friendsData = new List<object>();
         // Without a "friends" key the list stays empty, so no friends are added but the user data
         // is still filled in.
-        if (musRes.TryGetValue("friends", out obj))
+        if (result.TryGetValue("friends", out friends))
         {
-            Dictionary<string, object> obj2 = (Dictionary<string, object>)obj;
-            list = (List<object>)obj2["data"];
+            friendsData = (List<object>)((Dictionary<string, object>)friends)["data"];
         }
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < friendsData.Count; i++)
         {
             Friend friend = new Friend();
-            friend.DeserializeFromFB(list[i]);
+            friend.DeserializeFromFB(friendsData[i]);
             // Entries that failed to parse from Facebook are dropped rather than stored.
             if (!friend.isNull)
                 Core.Instance.amici.Add(friend);
             else
                 friend = null;
         }
-        object jd = musRes;
-        Core.Instance.utente.DeserializeFromFB(jd);
+        Core.Instance.utente.DeserializeFromFB(result);
     }
     #endregion
 
@@ -437,14 +435,13 @@ public class LoadingManager : AbstractManager
         // bonus.
         if (Core.Instance.utente.UiD != null)
         {
-            System.DateTime UnixDate = new System.DateTime(1970, 1, 1);
-            System.TimeSpan elapsedTime = new System.TimeSpan();
-            elapsedTime = System.DateTime.UtcNow - UnixDate;
+            DateTime UnixDate = new DateTime(1970, 1, 1);
+            TimeSpan elapsedTime = DateTime.UtcNow - UnixDate;
             // This sends the UTC clock as seconds since 1970, for example 1,700,000,000.
             // Convert.ToInt32 overflows after 2^31-1 seconds.
             int time = Convert.ToInt32(elapsedTime.TotalSeconds);
             string urlTimestamp = "?Timestamp=" + time + "&IDSocial=" + Core.Instance.utente.IDSocial + "&IDUserSocial="+Core.Instance.utente.UiD;
-            HTTPRequest.Instance.Send("entry", MetodoHTTP.GET, null, urlTimestamp, BonusCallback, new HTTPRequest.ErrorServer(ErrorCallBack), false);
+            HTTPRequest.Instance.Send("entry", MetodoHTTP.GET, null, urlTimestamp, BonusCallback, ErrorCallBack, false);
         }
         else
         {
@@ -461,7 +458,7 @@ public class LoadingManager : AbstractManager
         {
             // On a connection failure the bonus is marked as not collected and the timeout dialog
             // follows. Other error statuses start the game directly.
-            if (response.Status == 1000)
+            if (response.Status == BSResponse.NoAnswer)
             {
                 PlayerPrefs.SetString("BonusCollected", "False");
                 Dialog.setActive(true, TypeExitPopUp.TimeOutJusApi, Localization.Get("NoConnection"), string.Empty);
@@ -473,17 +470,17 @@ public class LoadingManager : AbstractManager
 
     void DeserializeBonus(string data)
     {
-        Dictionary<string, object> musRes = GSJson.Deserialize(data) as Dictionary<string, object>;
-        object obj;
+        Dictionary<string, object> result = GSJson.Deserialize(data) as Dictionary<string, object>;
+        object entries;
         // Missing fields leave the previous values unchanged. The game starts regardless.
-        if (musRes.TryGetValue("Entries", out obj))       
-            Core.Instance.utente.bonusConsecutiveDays = Convert.ToInt32(obj);
-        object obj1;
-        if (musRes.TryGetValue("Reward", out obj1))       
-            Core.Instance.utente.bonusReward = Convert.ToInt32(obj1);
-        object obj2;
-        if (musRes.TryGetValue("Collected", out obj2))       
-            PlayerPrefs.SetString("BonusCollected", Convert.ToString(obj2));
+        if (result.TryGetValue("Entries", out entries))       
+            Core.Instance.utente.bonusConsecutiveDays = Convert.ToInt32(entries);
+        object reward;
+        if (result.TryGetValue("Reward", out reward))       
+            Core.Instance.utente.bonusReward = Convert.ToInt32(reward);
+        object collected;
+        if (result.TryGetValue("Collected", out collected))       
+            PlayerPrefs.SetString("BonusCollected", Convert.ToString(collected));
 
         startGame();
     }

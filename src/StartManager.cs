@@ -128,8 +128,7 @@ public class StartManager : AbstractManager
 		GSCollider=cCollider.gameObject;
 		CheckSerrandaMove();
 
-		ExitPopUp dialog=(ExitPopUp)Dialog;
-		dialog.setDelegate(CancelDialog);
+		((ExitPopUp)Dialog).setDelegate(CancelDialog);
 		overwriteDialog.setDelegate(CancelDialog);
 	}
 	void Update() {

@@ -30,7 +30,7 @@ public class TempLoadingManager : AbstractManager {
 			Core.Instance.isConnected = true;
 			// Only the offline branch goes straight to the game; online, the version reply decides
 			// whether social login starts.
-			HTTPRequest.Instance.Send("androidVersion",MetodoHTTP.GET,null,string.Empty,new HTTPRequest.HttpRequest(this.versionCallBack),new HTTPRequest.ErrorServer(ErrorCallBack),false);
+			HTTPRequest.Instance.Send("androidVersion",MetodoHTTP.GET,null,string.Empty,versionCallBack,ErrorCallBack,false);
 		}
 		else
 		{
@@ -59,7 +59,7 @@ public class TempLoadingManager : AbstractManager {
 		}
 		// Both platforms are compared against androidVersion; the two constants must be kept equal
 		// or iOS builds will always prompt.
-		if(version.Equals(TempLoadingManager.androidVersion))
+		if(version.Equals(androidVersion))
 		{
 			Core.Instance.initSocial();
 		}
@@ -159,15 +159,13 @@ public class TempLoadingManager : AbstractManager {
 		// bonus.
 		if(Core.Instance.utente.UiD != null)
 		{
-			global::System.DateTime d = new DateTime(1970,1,1);
-			global::System.TimeSpan g;
-			g = new global::System.TimeSpan();
+			DateTime unixDate = new DateTime(1970,1,1);
 			// Seconds since 1970 are taken from UTC. Convert.ToInt32 overflows once the count
 			// passes int.MaxValue.
-			g = DateTime.UtcNow - d;
-			int sec = Convert.ToInt32(g.TotalSeconds);
+			TimeSpan elapsed = DateTime.UtcNow - unixDate;
+			int sec = Convert.ToInt32(elapsed.TotalSeconds);
 			String parametri = "?Timestamp=" + sec + "&IDSocial=" + Core.Instance.utente.IDSocial + "&IDUserSocial=" + Core.Instance.utente.UiD;
-			HTTPRequest.Instance.Send("entry",MetodoHTTP.GET,null,parametri,new HTTPRequest.HttpRequest(this.BonusCallback),new HTTPRequest.ErrorServer(ErrorCallBack),false);
+			HTTPRequest.Instance.Send("entry",MetodoHTTP.GET,null,parametri,BonusCallback,ErrorCallBack,false);
 		}
 		else{
 			this.startGame();
@@ -181,7 +179,7 @@ public class TempLoadingManager : AbstractManager {
 		{
 			DeserializeBonus(response.Text);
 		}
-		else if(response.Status == 1000)
+		else if(response.Status == BSResponse.NoAnswer)
 		{
 			PlayerPrefs.SetString("BonusCollected","False");
 			this.Dialog.setActive(true,TypeExitPopUp.TimeOutJusApi,Localization.Get("NoConnection"),String.Empty);
@@ -195,20 +193,20 @@ public class TempLoadingManager : AbstractManager {
 	private void DeserializeBonus (String data){
 		Dictionary<string,object> result = GSJson.Deserialize(data) as Dictionary<string,object>;
 
-		object value;
-		if (result.TryGetValue ("Entries", out value)) {
+		object entries;
+		if (result.TryGetValue ("Entries", out entries)) {
 			// Missing keys keep the user's previous values rather than zeroing them.
-			Core.Instance.utente.bonusConsecutiveDays = Convert.ToInt32(value);
+			Core.Instance.utente.bonusConsecutiveDays = Convert.ToInt32(entries);
 		}
 
-		object value2;
-		if (result.TryGetValue ("Reward", out value2)) {
-			Core.Instance.utente.bonusReward = Convert.ToInt32(value2);
+		object reward;
+		if (result.TryGetValue ("Reward", out reward)) {
+			Core.Instance.utente.bonusReward = Convert.ToInt32(reward);
 		}
 
-		object value3;
-		if (result.TryGetValue ("Collected", out value3)) {
-			PlayerPrefs.SetString("BonusCollected",Convert.ToString(value3));
+		object collected;
+		if (result.TryGetValue ("Collected", out collected)) {
+			PlayerPrefs.SetString("BonusCollected",Convert.ToString(collected));
 		}
 		this.startGame();
 	}
@@ -260,10 +258,9 @@ public class TempLoadingManager : AbstractManager {
 		if(!String.IsNullOrEmpty(result.Text)){
 			PlayerPrefs.SetString("FB","true");
 			Core.Instance.updatePreferencesFile();
-			var text = result.Text;
-			TempLoadingManager.DispatchLogCallBack(text);
+			DispatchLogCallBack(result.Text);
 			// The id is read from utente after DispatchLogCallBack has filled it from the profile.
-			HTTPRequest.Instance.Send("User",MetodoHTTP.GET,null,"?FBID=" + Core.Instance.utente.ID ,new HTTPRequest.HttpRequest(this.SendDataCallBack),new HTTPRequest.ErrorServer(ErrorCallBack),false);
+			HTTPRequest.Instance.Send("User",MetodoHTTP.GET,null,"?FBID=" + Core.Instance.utente.ID ,SendDataCallBack,ErrorCallBack,false);
 		}
 		else
 		{
@@ -275,16 +272,16 @@ public class TempLoadingManager : AbstractManager {
 	}
 
 	private void SendDataCallBack( BSResponse response ){
-		if(response.Status != 1000)
+		if(response.Status != BSResponse.NoAnswer)
 		{
 			Boolean isAvatarUpdated,isRegistered;
 			Core.Instance.utente.Deserialize(GSJson.Deserialize(response.Text),out isAvatarUpdated, out isRegistered);
 			// Registration takes priority; the avatar update runs only for already registered
 			// users, and both paths end in the friend upload.
 			if (!isRegistered) {
-				HTTPRequest.Instance.Send ("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, new HTTPRequest.HttpRequest (this.RegisterCallback), new HTTPRequest.ErrorServer (ErrorCallBack), false);
+				HTTPRequest.Instance.Send ("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, ErrorCallBack, false);
 			} else if (!isAvatarUpdated) {
-				HTTPRequest.Instance.Send ("UpdateUserData", MetodoHTTP.POST, Core.Instance.utente.SerializeForAvatar (), null, new HTTPRequest.HttpRequest (this.AvatarCallBack), new HTTPRequest.ErrorServer (ErrorCallBack), false);
+				HTTPRequest.Instance.Send ("UpdateUserData", MetodoHTTP.POST, Core.Instance.utente.SerializeForAvatar (), null, AvatarCallBack, ErrorCallBack, false);
 			} else {
 				this.SendFriendToServer ();
 			}
@@ -296,7 +293,7 @@ public class TempLoadingManager : AbstractManager {
 	}
 
 	private void AvatarCallBack( BSResponse response ){
-		if(response.Status != 1000)
+		if(response.Status != BSResponse.NoAnswer)
 		{
 			this.SendFriendToServer ();
 		}
@@ -307,13 +304,13 @@ public class TempLoadingManager : AbstractManager {
 	}
 
 	private void RegisterCallback( BSResponse response ){
-		if(response.Status != 1000)
+		if(response.Status != BSResponse.NoAnswer)
 		{
 			Dictionary<string,object> result = GSJson.Deserialize(response.Text) as Dictionary<string,object>;
-			object value;
-			if (result.TryGetValue ("Error", out value)) {
-				string value3 = value as string;
-				switch (value3) {
+			object error;
+			if (result.TryGetValue ("Error", out error)) {
+				string message = error as string;
+				switch (message) {
 				case "Email_already_exist":
 					// Builds a fallback address from name and surname with spaces turned into
 					// underscores, then registers again, once; a fallback address also taken
@@ -322,12 +319,12 @@ public class TempLoadingManager : AbstractManager {
 					if(email != Core.Instance.utente.email)
 					{
 						Core.Instance.utente.email = email;
-						HTTPRequest.Instance.Send ("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, new HTTPRequest.HttpRequest (this.RegisterCallback), new HTTPRequest.ErrorServer (ErrorCallBack), false);
+						HTTPRequest.Instance.Send ("UserRegister", MetodoHTTP.POST, Core.Instance.utente.Serialize(), null, RegisterCallback, ErrorCallBack, false);
 						break;
 					}
 					goto default;
 				default:
-					this.Dialog.setActive(true,TypeExitPopUp.TimeOutJusApi,Localization.Get(value3),String.Empty);
+					this.Dialog.setActive(true,TypeExitPopUp.TimeOutJusApi,Localization.Get(message),String.Empty);
 					break;
 				}
 			}
@@ -345,7 +342,7 @@ public class TempLoadingManager : AbstractManager {
 	}
 
 	private void UpdateCallback( BSResponse response ){
-		if(response.Status != 1000)
+		if(response.Status != BSResponse.NoAnswer)
 		{
 			this.SendFriendToServer ();
 		}
@@ -361,12 +358,12 @@ public class TempLoadingManager : AbstractManager {
 		list_map.Add( "FBID", Core.Instance.utente.ID );
 		// Sends only the ids of the friends loaded from the social profile; an empty list sends an
 		// empty array.
-		String[] strArray = new string[Core.Instance.amici.Count];
-		for( int i = 0; i < strArray.Length; i++ )
-			strArray[i] = Core.Instance.amici[i].ID;
-		list_map.Add( "Friends", strArray );
+		String[] friends = new string[Core.Instance.amici.Count];
+		for( int i = 0; i < friends.Length; i++ )
+			friends[i] = Core.Instance.amici[i].ID;
+		list_map.Add( "Friends", friends );
 		byte[] data = GSJson.Serialize( list_map );
-		HTTPRequest.Instance.Send("Friends",MetodoHTTP.POST,data,null,new HTTPRequest.HttpRequest(this.CheckFriendCallBack),new HTTPRequest.ErrorServer(ErrorCallBack),false);
+		HTTPRequest.Instance.Send("Friends",MetodoHTTP.POST,data,null,CheckFriendCallBack,ErrorCallBack,false);
 	}
 
 	private void CheckFriendCallBack( BSResponse response ){
@@ -383,10 +380,10 @@ public class TempLoadingManager : AbstractManager {
 	}
 
 	private static void DispatchLogCallBack( String response ){
-		Dictionary<string,object> itemList = GSJson.Deserialize(response) as Dictionary<string,object>;
+		Dictionary<string,object> result = GSJson.Deserialize(response) as Dictionary<string,object>;
 		object value;
 		List<object> friendsData = new List<object>( );
-		if (itemList.TryGetValue ("friends", out value)) {
+		if (result.TryGetValue ("friends", out value)) {
 			// Friends absent from the response leave the list empty.
 			friendsData = (List<object>)((Dictionary<string, object>)value)["data"];
 		}
@@ -406,8 +403,7 @@ public class TempLoadingManager : AbstractManager {
 			}
 		}
 
-		object data =  itemList;
-		Core.Instance.utente.DeserializeFromFB(data);
+		Core.Instance.utente.DeserializeFromFB(result);
 	}
 
 	/// <summary>
