@@ -161,23 +161,23 @@ public class Core
 		//deserializziamo il dizionario
 		var dictionary = GSJson.Deserialize(currentSave) as Dictionary<string, object>;
 
-		object value, value1, value2;
+		object ratedValue, fbValue, cmidValue;
 
-		if(dictionary.TryGetValue("Rated", out value))
+		if(dictionary.TryGetValue("Rated", out ratedValue))
 		{
-			string rated = Convert.ToString(value);
+			string rated = Convert.ToString(ratedValue);
 			PlayerPrefs.SetString("Rated", rated);
 		}
 
-        if(dictionary.TryGetValue("FB", out value1))
+        if(dictionary.TryGetValue("FB", out fbValue))
 		{
-			string notification = Convert.ToString(value1);
+			string notification = Convert.ToString(fbValue);
 			PlayerPrefs.SetString("FB", notification);
 		}
 
-		if(dictionary.TryGetValue("CMID", out value2))
+		if(dictionary.TryGetValue("CMID", out cmidValue))
 		{
-			string cmid = Convert.ToString(value2);
+			string cmid = Convert.ToString(cmidValue);
 			PlayerPrefs.SetString("CMID", cmid);
 		}
 
@@ -264,8 +264,8 @@ public class Core
 		FileLog.Instance.setNullCallBack();
 		if(!string.IsNullOrEmpty(data)) 
 		{
-			if (data != "TimeOut") ((AbstractManager) manager).overwriteDialog.setActive(true, Localization.Get("TwoSavedGames"), data);
-			else ((AbstractManager) manager).Dialog.setActive(true, TypeExitPopUp.TimeOutJusApi, String.Empty, String.Empty);
+			if (data != "TimeOut") manager.overwriteDialog.setActive(true, Localization.Get("TwoSavedGames"), data);
+			else manager.Dialog.setActive(true, TypeExitPopUp.TimeOutJusApi, String.Empty, String.Empty);
 		}
 	}
 
@@ -448,10 +448,10 @@ public class Core
 	public void setUpNotifications() 
 	{
 		AndroidNotificationManager.instance.CancelAllLocalNotifications();
-		int text = UnityEngine.Random.Range(1, 4);
-		AndroidNotificationManager.instance.ScheduleLocalNotification ("Jumping Sushi", Localization.Get("Notification" + text), 172800);
-		text = UnityEngine.Random.Range(1, 4);
-        AndroidNotificationManager.instance.ScheduleLocalNotification("Jumping Sushi", Localization.Get("Notification" + text), 259200);
+		int messageNumber = UnityEngine.Random.Range(1, 4);
+		AndroidNotificationManager.instance.ScheduleLocalNotification ("Jumping Sushi", Localization.Get("Notification" + messageNumber), 172800);
+		messageNumber = UnityEngine.Random.Range(1, 4);
+        AndroidNotificationManager.instance.ScheduleLocalNotification("Jumping Sushi", Localization.Get("Notification" + messageNumber), 259200);
 
 	    DateTime now = DateTime.Now;
 	    TimeSpan diff = now.Date.AddDays(1).AddHours(19) - now;

@@ -294,7 +294,7 @@ public class RankingManager : AbstractManager
 			
 			for(int i=0;i<ranks.Count;i++)
 			{
-				ranks[i].score.text = ""+ PlayerPrefs.GetInt("Score"+(int)i);
+				ranks[i].score.text = ""+ PlayerPrefs.GetInt("Score"+i);
 				ranks[i].score.gameObject.SetActive (true);
 			}
 			
@@ -385,29 +385,29 @@ public class RankingManager : AbstractManager
 			// Missing keys leave the list empty and keep the last positions. ranks is indexed in
 			// the server's order, so it must have at least as many entries as the Ranking list.
 			Dictionary<string, object> dict = GSJson.Deserialize(response) as Dictionary<string, object>;
-			List<object> lstointmp = new List<object>();
+			List<object> rankingList = new List<object>();
 			
-			object outValue;
-			if(dict.TryGetValue("Ranking", out outValue))
+			object outRanking;
+			if(dict.TryGetValue("Ranking", out outRanking))
 			{
-				lstointmp = (List<object>)outValue;
+				rankingList = (List<object>)outRanking;
 			}
-			object outValue1;
-			if(dict.TryGetValue("InitialPosition", out outValue1))
+			object outInitialPosition;
+			if(dict.TryGetValue("InitialPosition", out outInitialPosition))
 			{
-				initialPosition = System.Convert.ToInt32(outValue1);
+				initialPosition = Convert.ToInt32(outInitialPosition);
 			}
-			object outValue2;
-			if(dict.TryGetValue("FinalPosition", out outValue2))
+			object outFinalPosition;
+			if(dict.TryGetValue("FinalPosition", out outFinalPosition))
 			{
-				finalPosition = System.Convert.ToInt32(outValue2);
+				finalPosition = Convert.ToInt32(outFinalPosition);
 			}
 			string fbid;
-			for (int i = 0; i < lstointmp.Count; i++) {
+			for (int i = 0; i < rankingList.Count; i++) {
 				n_friend++;
-				Dictionary<string, object> score = (Dictionary<string, object>) lstointmp[i];
+				Dictionary<string, object> score = (Dictionary<string, object>) rankingList[i];
 				
-				fbid=System.Convert.ToString(score["FBID"]);
+				fbid=Convert.ToString(score["FBID"]);
 			
 				// The row matching the player's own FBID uses the user object; every other row is
 				// looked up among friends, and numberOfFriends counts them.
@@ -421,8 +421,8 @@ public class RankingManager : AbstractManager
 				}
 			
 
-				ranks[i].player.position=System.Convert.ToInt32(score["Position"]);
-				ranks[i].player.hscore=System.Convert.ToInt32(score["Score"]);
+				ranks[i].player.position=Convert.ToInt32(score["Position"]);
+				ranks[i].player.hscore=Convert.ToInt32(score["Score"]);
 			}
 		StartCoroutine(WaitingForAvatar());
 
@@ -541,7 +541,7 @@ public class RankingManager : AbstractManager
 	public void CondiviRisultato(){
 		if(FB.IsLoggedIn && conta==0) {
 			bCollider.SetActive(true);
-			Facebook.FacebookDelegate callback=ResponseCondividiRisultato;
+			FacebookDelegate callback=ResponseCondividiRisultato;
 			FB.Feed(toId: amicoSuperato.ID,
 			        link: "http://game-api.example/user/fb",
 			        linkName: "I Beat YOU, this is My Score:  "+Core.Instance.utente.Score.ToString(),
@@ -575,16 +575,16 @@ public class RankingManager : AbstractManager
 		// In challenge mode, gameplay and game over lead back to game over and any other page goes
 		// to Challenge. Otherwise only gameplay is sent to game over and other pages return to
 		// where they came from. When the popup is open, Escape only closes it.
-		PageScene h = Core.Instance.paginaCorrente;
+		PageScene pagina = Core.Instance.paginaCorrente;
 		if(!PopupAmicoSuperato.activeInHierarchy) {
 			if(Core.Instance.isChallenge){
-				if(h== PageScene.Gameplay || h == PageScene.GameOver){
+				if(pagina== PageScene.Gameplay || pagina == PageScene.GameOver){
 					Application.LoadLevel(PageScene.GameOver.ToString());
 				} else {
 					Application.LoadLevel(PageScene.Challenge.ToString());
 				}
 			} else {
-				if(h== PageScene.Gameplay) {
+				if(pagina== PageScene.Gameplay) {
 					Application.LoadLevel(PageScene.GameOver.ToString());
 				} else {
 					Application.LoadLevel(Core.Instance.paginaCorrente.ToString());

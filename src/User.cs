@@ -89,30 +89,30 @@ public class User : AbstractPlayer {
 	//Deserialize per ottenere il flag dell'avatar corretto e il jusApiId dell'utente
 	public void Deserialize(object data, out bool isAvatar, out bool isJusApiID) {
 		Dictionary<string,object> responseData = (data as Dictionary<string,object>);
-		object temp, temp1, temp2;
+		object tempScore, tempJusApiID, tempAvatar;
 		String ImageURL = string.Empty;
 		
 		// Starts true and turns false only when the key is present with an empty value; a missing
 		// key keeps it true.
 		isJusApiID = true;
 			
-		if(responseData.TryGetValue("Score", out temp)) {
-			if (temp == null) {
+		if(responseData.TryGetValue("Score", out tempScore)) {
+			if (tempScore == null) {
 				hscore = 0;	
 			} else {
-				hscore = Convert.ToInt32(temp);
+				hscore = Convert.ToInt32(tempScore);
 			}
 		}
 		
-		if(responseData.TryGetValue("JuSAPIUserID", out temp1)){
-			IDJusAPI = Convert.ToString(temp1);
+		if(responseData.TryGetValue("JuSAPIUserID", out tempJusApiID)){
+			IDJusAPI = Convert.ToString(tempJusApiID);
 			if(string.IsNullOrEmpty(IDJusAPI)){
 				isJusApiID = false;	
 			}
 		}
 		
-		if(responseData.TryGetValue("Avatar", out temp2)){
-			ImageURL = Convert.ToString(temp2);
+		if(responseData.TryGetValue("Avatar", out tempAvatar)){
+			ImageURL = Convert.ToString(tempAvatar);
 		}
 		
 		// isAvatar is true only when the server avatar matches the current user's picture URL
@@ -139,29 +139,29 @@ public class User : AbstractPlayer {
 		if(responseData.TryGetValue("name", out temp))
         		username = temp as string;
 		
-		object temp1;
-		if(responseData.TryGetValue("first_name",out temp1))
-				name = temp1 as string;
-		object temp2;
-		if(responseData.TryGetValue("last_name", out temp2))
-				surname = temp2 as string;
-		object temp3;
-		if(responseData.TryGetValue("email", out temp3))
-				email = temp3 as string;
+		object tempFirstName;
+		if(responseData.TryGetValue("first_name",out tempFirstName))
+				name = tempFirstName as string;
+		object tempLastName;
+		if(responseData.TryGetValue("last_name", out tempLastName))
+				surname = tempLastName as string;
+		object tempEmail;
+		if(responseData.TryGetValue("email", out tempEmail))
+				email = tempEmail as string;
 		
 		//picture contiene un dizionario "data" da cui leggiamo il valore "url"
-		object temp4;
-		object temp5;
+		object tempPicture;
+		object tempData;
 		// Expects picture to hold a data dictionary with a url entry; any other shape throws on
 		// the cast or the lookup.
-		if(responseData.TryGetValue("picture", out temp4)){
-			temp5 = ((Dictionary<string,object>)temp4)["data"];
-			Dictionary<string,object> diz = (Dictionary<string,object>) temp5;
+		if(responseData.TryGetValue("picture", out tempPicture)){
+			tempData = ((Dictionary<string,object>)tempPicture)["data"];
+			Dictionary<string,object> diz = (Dictionary<string,object>) tempData;
 			urlpicture = diz["url"] as string;
 		}
-		object temp6;
-		if(responseData.TryGetValue("locale", out temp6)){
-			string lingua = temp6 as string;
+		object tempLocale;
+		if(responseData.TryGetValue("locale", out tempLocale)){
+			string lingua = tempLocale as string;
 			// Keeps only the language part of the locale, for example it_IT gives it.
 			Core.Instance.Locale = lingua.Split('_')[0];
 		}
@@ -173,11 +173,11 @@ public class User : AbstractPlayer {
 		// disappear.
 		Core.Instance.manager.goProgressBar();
 		listaChallenges = new ListChallenges();
-		Dictionary<string,object> AS = GSJson.Deserialize(data) as Dictionary<string,object>;	
+		Dictionary<string,object> responseData = GSJson.Deserialize(data) as Dictionary<string,object>;	
 		List<object> challList = new List<object>();
 		
 		object temp;
-		if(AS.TryGetValue("Challenges", out temp)){
+		if(responseData.TryGetValue("Challenges", out temp)){
 			challList = (List<object>) temp;
 		}
 		
