@@ -149,10 +149,10 @@ public class ChallengeManager : AbstractManager {
 		if(iSize!=0){
 			for(int i=0; i<iSize; i++)
 			{
-				GameObject PREFAB = Core.Instance.instantiate(prefab) as GameObject;
-				StartCoroutine(PREFAB.gameObject.GetComponent<ChallengePrefab>().Populate(challenges[i]));
-				PREFAB.transform.parent = grid.transform;
-				PREFAB.transform.localScale = new Vector3(1, 1, 1);
+				GameObject row = Core.Instance.instantiate(prefab) as GameObject;
+				StartCoroutine(row.gameObject.GetComponent<ChallengePrefab>().Populate(challenges[i]));
+				row.transform.parent = grid.transform;
+				row.transform.localScale = new Vector3(1, 1, 1);
 				
 			}
 			yield return new WaitForEndOfFrame();
@@ -307,7 +307,7 @@ public class ChallengeManager : AbstractManager {
 			
 			Application.LoadLevel("Gameplay");
 
-		}else if(response.Status==1000){
+		}else if(response.Status==BSResponse.NoAnswer){
 			popUpChallenge.SetActive(true);
 			confermaSfida.SetActive(false);
 			riprovaSfida.SetActive(true);

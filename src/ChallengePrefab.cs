@@ -46,12 +46,12 @@ public class ChallengePrefab: AbstractPrefab {
 		if(challenge.challenger.username != null){
 			// Shortens the name to first name plus initial, for example "Mario Rossi Bianchi"
 			// gives "Mario R.".
-			string[] ss = challenge.challenger.username.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
+			string[] words = challenge.challenger.username.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
 			string uname = string.Empty;
-			if(ss.Length > 1){
-				uname = ss[0] + " " + ss[1].Substring(0,1) + ".";
+			if(words.Length > 1){
+				uname = words[0] + " " + words[1].Substring(0,1) + ".";
 			}else{
-				uname = ss[0];
+				uname = words[0];
 			}
 			username.text = uname;
 		}
@@ -92,18 +92,16 @@ public class ChallengePrefab: AbstractPrefab {
 				challenge.challenger.picture = (Texture2D)  prova.mainTexture;
 			}
 			
-			Texture2D currentTexture = challenge.challenger.picture;
-			
 			Material image = userPicture.material;
-			Texture Challenger = currentTexture;
-			userPicture.mainTexture = Challenger;
-			image.mainTexture = Challenger;
+			Texture picture = challenge.challenger.picture;
+			userPicture.mainTexture = picture;
+			image.mainTexture = picture;
 
 		}else{
 			Material image = userPicture.material; 
-			Texture Challenger = challenge.challenger.picture;
-			userPicture.mainTexture = Challenger;
-			image.mainTexture = Challenger;
+			Texture picture = challenge.challenger.picture;
+			userPicture.mainTexture = picture;
+			image.mainTexture = picture;
 		}
 		yield return null;
 	}
@@ -121,9 +119,9 @@ public class ChallengePrefab: AbstractPrefab {
         } else {
 			challenge.challenger.picture = www.texture;
 			Material image = userPicture.material; 
-			Texture Challenger =(Texture) challenge.challenger.picture;
-			userPicture.mainTexture = Challenger;
-			image.mainTexture = Challenger;
+			Texture picture = challenge.challenger.picture;
+			userPicture.mainTexture = picture;
+			image.mainTexture = picture;
 		}
 	}
 	
@@ -210,7 +208,7 @@ public class ChallengePrefab: AbstractPrefab {
 		d.Add("ChallengeID", challenge.idChall);
 		d.Add("Status", "accepted");
 		byte[] bytes = GSJson.Serialize(d);
-		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, new HTTPRequest.HttpRequest(challAccepted), new HTTPRequest.ErrorServer(errorCallback), false);
+		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, challAccepted, errorCallback, false);
 	}
 	
 	void challAccepted(BSResponse response){
@@ -228,13 +226,13 @@ public class ChallengePrefab: AbstractPrefab {
 		d.Add("ChallengeID", challenge.idChall);
 		d.Add("Status", "refused");
 		byte[] bytes = GSJson.Serialize(d);
-		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, new HTTPRequest.HttpRequest(challRefused), new HTTPRequest.ErrorServer(errorCallback), false);
+		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, challRefused, errorCallback, false);
 	}
 	
 	void challRefused(BSResponse response){
 		((ChallengeManager) Core.Instance.manager).setLoadingPopUp(false);
 		if(response.Status == 200) {
-			this.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 			((ChallengeManager) Core.Instance.manager).repositionGrid();
 		}else{
 			gestioneErrore(response.Text);
@@ -251,13 +249,13 @@ public class ChallengePrefab: AbstractPrefab {
 		d.Add("ChallengeID", challenge.idChall);
 		d.Add("Status", "ongoing");
 		byte[] bytes = GSJson.Serialize(d);
-		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, new HTTPRequest.HttpRequest(raceStarted), new HTTPRequest.ErrorServer(errorCallback), false);
+		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, raceStarted, errorCallback, false);
 	}
 	
 	void raceStarted(BSResponse response){
 		if(response.Status == 200) {
 			((ChallengeManager) Core.Instance.manager).setLoadingPopUp(false);
-			Dictionary<string,object> AS = GSJson.Deserialize(response.Text) as Dictionary<string,object>;
+			Dictionary<string,object> json = GSJson.Deserialize(response.Text) as Dictionary<string,object>;
 			// The gameplay scene loads only after the server confirms the ongoing status.
 			Application.LoadLevel("Gameplay");
 		}else{
@@ -277,21 +275,21 @@ public class ChallengePrefab: AbstractPrefab {
 		//In base al ruolo dell'utente si invia il suo ID come sfidato o sfidante
 		d.Add(Core.Instance.challenge.isReceived ? "IDChallenged" : "IDChallenger" , Core.Instance.utente.ID);
 		byte[] bytes = GSJson.Serialize(d);
-		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, new HTTPRequest.HttpRequest(scoreSent), new HTTPRequest.ErrorServer(errorCallback), false);
+		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, scoreSent, errorCallback, false);
 	}
 	
 	void scoreSent(BSResponse response){
 		if (response.Status == 200) {
-			Dictionary<string,object> AS = MiniJSON.Json.Deserialize(response.Text) as Dictionary<string,object>;
+			Dictionary<string,object> json = MiniJSON.Json.Deserialize(response.Text) as Dictionary<string,object>;
 			
 			//ChallengeStatus and userScore
 			object idChallenge;
-			if(AS.TryGetValue("ChallengeID", out idChallenge)){
+			if(json.TryGetValue("ChallengeID", out idChallenge)){
 				Core.Instance.challenge.idChall = Convert.ToString(idChallenge);
 			}
 			
 			object challStatus;
-			if(AS.TryGetValue("Status", out challStatus)){
+			if(json.TryGetValue("Status", out challStatus)){
 				Core.Instance.challenge.challStatus = Convert.ToString(challStatus);
 			}
 			
@@ -301,12 +299,12 @@ public class ChallengePrefab: AbstractPrefab {
 			if(status.Equals("done")){
 				if(!Core.Instance.challenge.isReceived){
 					object challengedScore;
-					if(AS.TryGetValue("Score_challenged", out challengedScore)){
+					if(json.TryGetValue("Score_challenged", out challengedScore)){
 						Core.Instance.challenge.challScore = Convert.ToInt32(challengedScore);
 					}
 				}else{
 					object challengerScore;
-					if(AS.TryGetValue("Score_challenger", out challengerScore)){
+					if(json.TryGetValue("Score_challenger", out challengerScore)){
 						Core.Instance.challenge.challScore = Convert.ToInt32(challengerScore);
 					}
 				}
@@ -325,16 +323,15 @@ public class ChallengePrefab: AbstractPrefab {
 		((ChallengeManager) Core.Instance.manager).setLoadingPopUp(true);
 		ListMap d = new ListMap();
 		d.Add("ChallengeID", challenge.idChall);
-		string prefab = challenge.isReceived ? "ChallengedCollected" : "ChallengerCollected";
-		bool res = true;
-		d.Add(prefab, res);
+		string key = challenge.isReceived ? "ChallengedCollected" : "ChallengerCollected";
+		d.Add(key, true);
 		byte[] bytes = GSJson.Serialize(d);
-		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, new HTTPRequest.HttpRequest(rewardCollected), new HTTPRequest.ErrorServer(errorCallback), false);
+		HTTPRequest.Instance.Send("updateChallenge", MetodoHTTP.POST, bytes, null, rewardCollected, errorCallback, false);
 	}
 	
 	void rewardCollected(BSResponse response){
 		if (response.Status == 200) {
-			Dictionary<string,object> AS = GSJson.Deserialize(response.Text) as Dictionary<string,object>;
+			Dictionary<string,object> json = GSJson.Deserialize(response.Text) as Dictionary<string,object>;
 			// Coins are credited and saved before the response body is read, so a malformed body
 			// after a 200 still keeps the prize.
 			Core.Instance.utente.money += challenge.userPrize;
@@ -342,11 +339,11 @@ public class ChallengePrefab: AbstractPrefab {
 			
 			//ChallengeStatus
 			object idChallenge;
-			if(AS.TryGetValue("ChallengeID", out idChallenge)){
+			if(json.TryGetValue("ChallengeID", out idChallenge)){
 				challenge.idChall = Convert.ToString(idChallenge);
 			}
 			object challStatus;
-			if(AS.TryGetValue("Status", out challStatus)){
+			if(json.TryGetValue("Status", out challStatus)){
 				challenge.challStatus = Convert.ToString(challStatus);
 			}
 			
@@ -373,7 +370,7 @@ public class ChallengePrefab: AbstractPrefab {
 	public void shareResult(){
 		if(FB.IsLoggedIn){
 			string textToPost = Localization.Get("ChallWon") +"\n" + Core.Instance.utente.name + ": " + challenge.userScore + "\n" + challenge.challenger.username + ": " + challenge.challScore;
-			Facebook.FacebookDelegate del = new Facebook.FacebookDelegate(ResponseCondividiRisultato);
+			Facebook.FacebookDelegate del = ResponseCondividiRisultato;
 			FB.Feed(challenge.challenger.ID, "http://game-api.example/user/fb", textToPost, "Play with Jumping Sushi, Download the App: ", string.Empty, "http://game-api.example/images/img-condivisione.png",string.Empty ,string.Empty, string.Empty, string.Empty, null, del);
 		}	
 	}

@@ -18,9 +18,6 @@ public class Componente{
 	public Vector2 Size;
 	public Vector2 Center;
  
-	public Componente () {
-	}
-
 	/// <summary>
 	/// Every known key is read whatever Name is. Keys that were not written keep their default
 	/// values (0, null or Vector2.zero).
@@ -71,13 +68,13 @@ public class Componente{
 
 		}
 
-		object d;
-		object ddd;
+		object sizeData;
+		object centerData;
 		List<object> size = new List<object> ();
 
-		if(data.TryGetValue("Size", out d)) {
+		if(data.TryGetValue("Size", out sizeData)) {
 	   		 
-	   		 size = (List<object>)d;
+	   		 size = (List<object>)sizeData;
 
 		}
 
@@ -92,19 +89,19 @@ public class Componente{
        			
        			Dictionary<string,object> obj = (Dictionary<string, object>)size[i];
 
-				object xxx;
+				object xValue;
 
-	  			if(obj.TryGetValue("X", out xxx)) {
+	  			if(obj.TryGetValue("X", out xValue)) {
 
-		   			x1 = Convert.ToSingle(xxx);
+		   			x1 = Convert.ToSingle(xValue);
 		   
 				}
 
-				object yyy;
+				object yValue;
 
-				if(obj.TryGetValue("Y", out yyy)) {
+				if(obj.TryGetValue("Y", out yValue)) {
 
-		   			y1 = Convert.ToSingle(yyy);
+		   			y1 = Convert.ToSingle(yValue);
 
 				}
 
@@ -116,9 +113,9 @@ public class Componente{
 
 		List<object> center = new List<object> ();
 
-		if(data.TryGetValue("Center", out ddd)) {
+		if(data.TryGetValue("Center", out centerData)) {
 	   		 
-	   		 center = (List<object>)ddd;
+	   		 center = (List<object>)centerData;
 
 		}
 
@@ -131,19 +128,19 @@ public class Componente{
        			
        			Dictionary<string,object> obj = (Dictionary<string, object>)center[i];
 
-				object xxx;
+				object xValue;
 
-	  			if(obj.TryGetValue("X", out xxx)) {
+	  			if(obj.TryGetValue("X", out xValue)) {
 
-		   			x1 = Convert.ToSingle(xxx);
+		   			x1 = Convert.ToSingle(xValue);
 		   
 				}
 
-				object yyy;
+				object yValue;
 
-				if(obj.TryGetValue("Y", out yyy)) {
+				if(obj.TryGetValue("Y", out yValue)) {
 
-		   			y1 = Convert.ToSingle(yyy);
+		   			y1 = Convert.ToSingle(yValue);
 
 				}
 

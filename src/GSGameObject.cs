@@ -66,7 +66,6 @@ public class GSGameObject : MonoBehaviour {
 	/// </summary>
 	public object Serialized(){
 		string ret = string.Empty;
-		object ob;
 
 		Dictionary<string, object> oggetto = new Dictionary<string, object>();
 
@@ -95,8 +94,7 @@ public class GSGameObject : MonoBehaviour {
 
 		ret = MiniJSON.Json.Serialize(oggetto);
 
-		ob = oggetto;
-		return ob;
+		return oggetto;
 	}
 
 	void OnDestroy(){
@@ -127,7 +125,7 @@ public class GSGameObject : MonoBehaviour {
 	/// finds it, so the same size can appear twice.
 	/// </summary>
 	public object getComponent(){
-		object sprit = null;
+		object spriteComp = null;
 		object labelComp = null;
 		object panelComp = null;
 		object gridComp = null;
@@ -147,7 +145,7 @@ public class GSGameObject : MonoBehaviour {
 
 		if(sprite != null){
 			spriteCount++;
-			sprit = getSpriteComponent();
+			spriteComp = getSpriteComponent();
 		}
 
 		if(label != null){
@@ -183,7 +181,7 @@ public class GSGameObject : MonoBehaviour {
 		if(numElement != 0){
 			List<object> comp = new List<object>();
 			if(spriteCount != 0){
-				comp.Add(sprit);
+				comp.Add(spriteComp);
 				count++;
 			}
 			if(labelCount != 0){
@@ -215,8 +213,6 @@ public class GSGameObject : MonoBehaviour {
 	}
 	
 	private object getBoxCollider2DComponent(){
-		object comp;
-
 		Dictionary<string,object> boxCollider2D = new Dictionary<string, object>();
 		Dictionary<string,object> size = new Dictionary<string, object>();
 		Dictionary<string,object> center = new Dictionary<string, object>();
@@ -236,16 +232,13 @@ public class GSGameObject : MonoBehaviour {
 		injectCenter.Add(center);	
 		boxCollider2D.Add ("Center",injectCenter);
 
-		comp = boxCollider2D;
-		return comp;
+		return boxCollider2D;
 	}
 
 	/// <summary>
 	/// Only X and Y of the 3D collider are saved; on load Z size is set to 1 and Z center to 0.
 	/// </summary>
 	private object getBoxColliderComponent(){
-		object comp;
-
 		Dictionary<string,object> boxCollider = new Dictionary<string, object>();
 		Dictionary<string,object> size = new Dictionary<string, object>();
 		Dictionary<string,object> center = new Dictionary<string, object>();
@@ -265,40 +258,30 @@ public class GSGameObject : MonoBehaviour {
 		injectCenter.Add(center);	
 		boxCollider.Add ("Center",injectCenter);
 
-		comp = boxCollider;
-		return comp;
+		return boxCollider;
 	}
 
 	private object getWidgetComponent(){
-		object widget;
-
 		Dictionary<string,object> cmp = new Dictionary<string, object>();
 		
 		cmp.Add ("Name","UIWidget");
 		cmp.Add ("Width",this.widget.width);
 		cmp.Add ("Height",this.widget.height);
 
-		widget = cmp;
-
-		return widget;
+		return cmp;
 	}
 
 	private object getGridComponent(){
-		object ob;
-
 		Dictionary<string,object> grid = new Dictionary<string, object>();
 		
 		grid.Add ("Name","UIGrid");
 		grid.Add ("cellWidth",this.grid.cellWidth);
 		grid.Add ("cellHeight",this.grid.cellHeight);
 
-		ob = grid;
-		return ob;
+		return grid;
 	}
 	
 	private object getSpriteComponent(){
-		object ob;
-
 		Dictionary<string,object> sprites = new Dictionary<string, object>();
 		
 		sprites.Add ("Name","UISprite");
@@ -306,13 +289,10 @@ public class GSGameObject : MonoBehaviour {
 		sprites.Add ("Width",this.sprite.width);
 		sprites.Add ("Height",this.sprite.height);
 
-		ob = sprites;
-		return ob;
+		return sprites;
 	}
 
 	private object getLabelComponent(){
-		object ob;
-
 		Dictionary<string,object> labels = new Dictionary<string, object>();
 		
 		labels.Add ("Name","UILabel");
@@ -320,13 +300,10 @@ public class GSGameObject : MonoBehaviour {
 		labels.Add ("Width",label.width);
 		labels.Add ("Height",label.height);
 
-		ob = labels;
-		return ob;
+		return labels;
 	}
 
 	private object getPanelComponent(){
-		object ob;
-		
 		Dictionary<string,object> panels = new Dictionary<string, object>();
 
 		Dictionary<string,object> center = new Dictionary<string, object>();
@@ -349,8 +326,7 @@ public class GSGameObject : MonoBehaviour {
 		injectCenter.Add (center);
 		panels.Add ("Center",injectCenter);
 
-		ob = panels;
-		return ob;
+		return panels;
 	}
 
 	[System.Obsolete()]

@@ -24,10 +24,6 @@ public class GameOverManager : AbstractManager
     /// </summary>
     private GameObject GSCollider;
 
-    public GameOverManager()
-    {
-    }
-
     public override void Init()
     {
     }
@@ -247,7 +243,7 @@ public class GameOverManager : AbstractManager
 			GSCollider.gameObject.GetComponent<UIWidget>().depth = 6;
 			GSCollider.SetActive(true);
 			GSCollider.GetComponent<BoxCollider>().enabled = true;
-			Facebook.FacebookDelegate feedCallBack = new Facebook.FacebookDelegate(FeedCallBack);
+			Facebook.FacebookDelegate feedCallBack = FeedCallBack;
 			FB.Feed(Core.Instance.utente.ID, "http://api.game.example/user/fb", "My Score:  "+Core.Instance.utente.Score.ToString(), "Play with Jumping Sushi, Download the App: ", String.Empty, "http://api.game.example/images/img-condivisione.png",string.Empty, string.Empty, string.Empty, string.Empty,null, feedCallBack);
         }
         else

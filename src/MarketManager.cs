@@ -165,7 +165,7 @@ public class MarketManager : AbstractManager
     /// <summary>
     /// Svuota la griglia e la popola con gli elementi della lista corrente.
     /// </summary>
-    void populate(bool b = false)
+    void populate(bool isBoosts = false)
     {
         emptyGrid();
         if (list.Count != 0)
@@ -173,9 +173,9 @@ public class MarketManager : AbstractManager
             for (int i = 0; i < list.Count; i++)
             {
                 GameObject go = Core.Instance.instantiate(prefab.gameObject);
-                if (b)
+                if (isBoosts)
                 {
-                    go.GetComponent<PurchasePrefab>().leveling.SetActive(b);
+                    go.GetComponent<PurchasePrefab>().leveling.SetActive(isBoosts);
                 }
                 go.GetComponent<PurchasePrefab>().setItem(list[i]);
                 go.gameObject.GetComponent<PurchasePrefab>().Instantiate();
