@@ -24,7 +24,7 @@ public abstract class AbstractBoost : AbstractObjectScene {
 	}
 	
 	public void setPosition(){
-		manager.SetPositionObject(this.gameObject, 0, new Vector3(Random.Range(manager.leftScreen + bordoBoost, manager.rightScreen - bordoBoost), manager.spawnPos + manager.gapSize/6f, 0), new Vector3(1, 1, 1), true, manager.background.transform);
-		this.gameObject.SetActive(true);
+		manager.SetPositionObject(gameObject, 0, new Vector3(Random.Range(manager.leftScreen + bordoBoost, manager.rightScreen - bordoBoost), manager.spawnPos + manager.gapSize/6f, 0), new Vector3(1, 1, 1), true, manager.background.transform);
+		gameObject.SetActive(true);
 	}
 }

@@ -28,10 +28,8 @@ public abstract class AbstractPlayer
     /// </summary>
     public override string ToString()
     {
-        string s = "ID: " + ID + "\nIDSocial: "+IDSocial +"\nIDJusAPI: " +IDJusAPI +"\nusername: " + username + "\nurlpicture: " + urlpicture +
+        return "ID: " + ID + "\nIDSocial: "+IDSocial +"\nIDJusAPI: " +IDJusAPI +"\nusername: " + username + "\nurlpicture: " + urlpicture +
             "\nhscore: " + hscore + "\nposition: "  + position;
-
-        return s;
     }
 
     public abstract void Deserialize(object data);

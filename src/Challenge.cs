@@ -86,10 +86,7 @@ public class Challenge {
 	
 }
 
-public class ListChallenges : global::System.Collections.Generic.List<Challenge> {
-	public ListChallenges():base(){
-	}
-	
+public class ListChallenges : List<Challenge> {
 	public Challenge getChallengeByFBID(string id)
 	{
 		for(int i  = 0; i < this.Count; i++)

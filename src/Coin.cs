@@ -67,7 +67,7 @@ public class Coin : AbstractObjectScene {
 	}
 
 	public void setPosition(){
-		this.manager.SetPositionObject(this.gameObject,0,new Vector3(UnityEngine.Random.Range(this.manager.leftScreen + this.bordoCoin,this.manager.rightScreen - this.bordoCoin),this.manager.spawnPos + this.manager.gapSize/3,0),new Vector3(1,1,1),true,this.manager.background.transform);
+		this.manager.SetPositionObject(this.gameObject,0,new Vector3(Random.Range(this.manager.leftScreen + this.bordoCoin,this.manager.rightScreen - this.bordoCoin),this.manager.spawnPos + this.manager.gapSize/3,0),new Vector3(1,1,1),true,this.manager.background.transform);
 		this.gameObject.SetActive(true);
 	}
 }

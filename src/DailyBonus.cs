@@ -48,7 +48,7 @@ public class DailyBonus : MonoBehaviour
 		request.Add("IDUserSocial",Core.Instance.utente.UiD);
 		
 		byte[] data = GSJson.Serialize(request);
-		HTTPRequest.Instance.Send("reward",MetodoHTTP.POST,data,null,new HTTPRequest.HttpRequest(this.BonusCallback),new HTTPRequest.ErrorServer(ErrorCallback),false);
+		HTTPRequest.Instance.Send("reward",MetodoHTTP.POST,data,null,BonusCallback,ErrorCallback,false);
 		
 	}
 	

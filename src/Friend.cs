@@ -38,15 +38,15 @@ public class Friend : AbstractPlayer {
 
 	public override void DeserializeFromFB(object data) {
 		Dictionary<string,object> itemList = (Dictionary<string, object>)data;
-		if(((IDictionary<string,object>)itemList).ContainsKey("installed")){
+		if(itemList.ContainsKey("installed")){
 			this.ID = "" + itemList["id"];
 			this.username = "" + itemList["name"];
 
-			object value2;
-			if (itemList.TryGetValue("picture", out value2)) {
-				object picObject = ((Dictionary<string, object>)value2)["data"];
-				Dictionary<string,object> itemList2 = (Dictionary<string, object>)picObject;
-				this.urlpicture = "" + itemList2["url"];
+			object pictureEntry;
+			if (itemList.TryGetValue("picture", out pictureEntry)) {
+				object picObject = ((Dictionary<string, object>)pictureEntry)["data"];
+				Dictionary<string,object> pictureData = (Dictionary<string, object>)picObject;
+				this.urlpicture = "" + pictureData["url"];
 			}
 			// High score is a random value from 0 to 99, not read from the data.
 			this.hscore = UnityEngine.Random.Range(0,100);

@@ -31,19 +31,19 @@ public class ItemBoost {
 			ID = Convert.ToInt32(value);
 		}
 		
-		object value2;
-		if (itemList.TryGetValue ("Name", out value2)) {
-			name = Convert.ToString(value2);
+		object nameValue;
+		if (itemList.TryGetValue ("Name", out nameValue)) {
+			name = Convert.ToString(nameValue);
 		}
 		
-		object value3;
-		if (itemList.TryGetValue ("IconName", out value3)) {
-			iconName = Convert.ToString(value3);
+		object iconValue;
+		if (itemList.TryGetValue ("IconName", out iconValue)) {
+			iconName = Convert.ToString(iconValue);
 		}
 		
-		object value4;
-		if (itemList.TryGetValue ("LevelUnlocked", out value4)) {
-			LevelUnlocked = Convert.ToInt32(value4);
+		object levelValue;
+		if (itemList.TryGetValue ("LevelUnlocked", out levelValue)) {
+			LevelUnlocked = Convert.ToInt32(levelValue);
 		}
 		
 		tipoboost = this.getTipoBoost(this.name);

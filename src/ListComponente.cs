@@ -4,28 +4,22 @@ using MiniJSON;
 
 public class ListComponente : List<Componente>{
 
-	public ListComponente() { }
-
 	/// <summary>
 	/// Returns the first component with an exactly equal name, or null if there is none.
 	/// </summary>
 	public Componente getComponenteByName(string name) {
 
-		Componente c = null;
-
 		for(int i = 0; i < this.Count; i++) {
 
 			if(this[i].Name == name) {
 
-				c = this[i];
-
-				return c;
+				return this[i];
 				
 			}
 
 		}
 
-		return c;
+		return null;
 
 	}	
 

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 public class ListFriend : List<Friend>
 {
 
-	public ListFriend() : base(){
-	}
-
 	public Friend getFriendByFBID(string id)
 	{
 		for(int i  = 0; i < this.Count; i++)

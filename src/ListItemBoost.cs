@@ -4,11 +4,6 @@ using System.Text;
 
 public class ListItemBoost : List<ItemBoost>
 {
-    public ListItemBoost()
-    {
-
-    }
-
     /// <summary>
     /// True if any entry has the given boost type; an empty list gives false.
     /// </summary>

@@ -4,11 +4,6 @@ using System.Text;
 
 public class ListItemCharacter : List<ItemCharacter>
 {
-    public ListItemCharacter()
-    {
-
-    }
-
     /// <summary>
     /// Concatenation of IDs in list order without separators; an empty list gives an empty string.
     /// </summary>

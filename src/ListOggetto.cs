@@ -5,8 +5,6 @@ using MiniJSON;
 
 public class ListOggetto : List<Oggetto>{
 
-	public ListOggetto() { }
-
 	/// <summary>
 	/// Returns the first object whose ID matches, or null if none does.
 	/// </summary>

@@ -5,22 +5,16 @@ using MiniJSON;
 
 public class ListScena : List<Scena>{
 
-	public ListScena() { }
-
 	/// <summary>
 	/// Returns the first scene with an exactly matching name, or null.
 	/// </summary>
 	public Scena getScenaByName(string NameScena) {
 
-		Scena s = null;		
-
 		for(int i = 0; i < this.Count; i++) {
 
 			if(this[i].Name == NameScena) {
 
-				s = this[i];
-								
-				return s;
+				return this[i];
 
 			}
 

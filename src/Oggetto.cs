@@ -92,21 +92,21 @@ public class Oggetto{
 
 		}
 
-		List<object> Len = new List<object>();
+		List<object> componentList = new List<object>();
 
 		if(data.TryGetValue("Component", out o)) {
 	   		 
-	   		 Len = (List<object>)o;
+	   		 componentList = (List<object>)o;
 
 		}
 		
-		for(int i = 0; i < Len.Count; i++) {
+		for(int i = 0; i < componentList.Count; i++) {
 
-			Dictionary<string, object> objj = (Dictionary<string, object>)Len[i];
+			Dictionary<string, object> componentData = (Dictionary<string, object>)componentList[i];
 			
 			Componente comp = new Componente();
 
-			comp.DeserializeOnEditorMode(objj);
+			comp.DeserializeOnEditorMode(componentData);
 
 			Componenti.Add(comp);
 				

@@ -11,9 +11,9 @@ public class PreloadingScene : ScreenManager {
         StartCoroutine(timer(0.5f));
     }
 
-    private void setRootHeight(string p)
+    private void setRootHeight(string sceneName)
     {
-        if(p!= "Loading")
+        if(sceneName!= "Loading")
             mRoot.manualHeight = ResolutionData.Instance.mainScreen.height;
     }
     

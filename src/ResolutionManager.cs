@@ -23,7 +23,7 @@ public class ResolutionManager : MonoBehaviour {
 	public List<TextAsset> ltaRisoluzioni;
 
 	public AbstractDialog Dialog;
-	private string stringa = string.Empty;
+	private string resolutionSuffix = string.Empty;
 	
 	private void Awake()
 	{
@@ -79,13 +79,13 @@ public class ResolutionManager : MonoBehaviour {
 
 	private void readTextAssetResolution(int i)
 	{
-		Dictionary<string,object> arr = GSJson.Deserialize(ltaRisoluzioni[i].text) as Dictionary<string,object>;
+		Dictionary<string,object> root = GSJson.Deserialize(ltaRisoluzioni[i].text) as Dictionary<string,object>;
 
 		object o;
 
 		List<object> l = new List<object>();
 
-		if(arr.TryGetValue("Risoluzione", out o)) {
+		if(root.TryGetValue("Risoluzione", out o)) {
 	   		 
 	   		 l = (List<object>)o;
 
@@ -106,7 +106,7 @@ public class ResolutionManager : MonoBehaviour {
 				{
 					ResolutionData.Instance.mainScreen.width = Convert.ToInt32(obj["width"]);
 					ResolutionData.Instance.mainScreen.height = Convert.ToInt32(obj["height"]);
-					ResolutionData.Instance.mainScreen.Resolution = stringa;
+					ResolutionData.Instance.mainScreen.Resolution = resolutionSuffix;
 				}
 			}
 		}

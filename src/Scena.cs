@@ -98,11 +98,11 @@ public class Scena{
 
 			Dictionary<string,object> obj = (Dictionary<string, object>)l[i];
 
-			Oggetto objj = new Oggetto();
+			Oggetto ogg = new Oggetto();
 
-			objj.DeserializeOnEditorMode(obj);
+			ogg.DeserializeOnEditorMode(obj);
 
-			Oggetti.Add(objj);
+			Oggetti.Add(ogg);
 
 		}
 

@@ -33,7 +33,7 @@ public class ScreenManager : MonoBehaviour {
 
 			for (int i = 0; i < DefaultResolution.Count; i++)
 			{
-				if (Orientation == (OrientationResolution.Vertical))
+				if (Orientation == OrientationResolution.Vertical)
 				{
 					// The orientation is the part of the asset name before the first underscore.
 					// If several assets match, the last one is used.

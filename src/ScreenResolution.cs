@@ -30,9 +30,7 @@ public static class ScreenResolution {
 		
 		// The string of the first entry with that float is returned. If mainList is empty, this is
 		// null.
-		string g = l.Where(item => item.aspectRatioF == bestValue).Select(item => item.aspectRatioS).FirstOrDefault();
-		
-		return g;
+		return l.Where(item => item.aspectRatioF == bestValue).Select(item => item.aspectRatioS).FirstOrDefault();
 	}
 
 	/// <summary>
@@ -41,13 +39,13 @@ public static class ScreenResolution {
 	/// </summary>
 	public static void setRatioValues(string data)
 	{
-		Dictionary<string,object> arr = GSJson.Deserialize(data) as Dictionary<string,object>;
+		Dictionary<string,object> root = GSJson.Deserialize(data) as Dictionary<string,object>;
 
 		object o;
 
 		List<object> l = new List<object>();
 
-		if(arr.TryGetValue("screenResolution", out o)) {
+		if(root.TryGetValue("screenResolution", out o)) {
 	   		 
 	   		 l = (List<object>)o;
 
@@ -72,9 +70,7 @@ public static class ScreenResolution {
 	{
 		List<ScreenSize> l = ResolutionData.Instance.mainList;
 		// Returns the first entry whose string key matches exactly, or null.
-		ScreenSize rs = l.Where(item => aspectRatio == item.aspectRatioS).FirstOrDefault();
-		
-		return rs;
+		return l.Where(item => aspectRatio == item.aspectRatioS).FirstOrDefault();
 	}
 
 }
