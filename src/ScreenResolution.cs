@@ -12,7 +12,7 @@ public static class ScreenResolution {
 	{
 		// The long side is divided by the short side, so orientation does not matter. For example,
 		// 1080x1920 gives 1.777…, which picks 1.77 over 1.5.
-		float accettabbileRatio = (screenHeight > screenWidth) ? screenHeight / screenWidth : screenWidth / screenHeight;
+		float deviceRatio = (screenHeight > screenWidth) ? screenHeight / screenWidth : screenWidth / screenHeight;
 		float bestValue = 0;
 		
 		List<ScreenSize> l =  ResolutionData.Instance.mainList;
@@ -21,7 +21,7 @@ public static class ScreenResolution {
 		{
 			
 			// The strict < keeps the earlier entry when two are equally close.
-			if(Mathf.Abs(p.aspectRatioF - accettabbileRatio) < Mathf.Abs(bestValue - accettabbileRatio))
+			if(Mathf.Abs(p.aspectRatioF - deviceRatio) < Mathf.Abs(bestValue - deviceRatio))
 			{
 				bestValue = p.aspectRatioF;
 			}
