@@ -267,16 +267,18 @@ public class OnlineTests : Harness {
 		}
 	}
 
-	// The examples call fixed hosts on the internet; the proxy on loopback answers for them.
+	// The examples call fixed hosts on the internet; the proxy on loopback answers for them, then once more with the picture later than TimeoutTest's 3 s.
 	[Fact]
 	public void HttpExamplesThroughALoopbackProxyAndTheViewportRect() {
 		Begin(start: false);
+		bool late = false;
+		lateAnswered = false;
 		TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
 		proxy.Start();
 		Background(() => {
 			while (true) {
 				TcpClient c = proxy.AcceptTcpClient();
-				Background(() => Answer(c));
+				Background(() => Answer(c, late));
 			}
 		});
 		IWebProxy before = HttpClient.DefaultProxy;
@@ -284,19 +286,30 @@ public class OnlineTests : Harness {
 		try {
 			Run("load Examples");
 			Assert.True(RunUntil(() => Printed("Stream has finished") && Printed("Success") && Printed("Reply came from server -> Goodbye")));
+			Assert.Equal("earth", Engine.Log[Engine.Log.IndexOf("Success") + 1]);
+			Assert.Equal(new[] { "Hello", "Hello again!", "Goodbye" }, Engine.Log.Where(l => l.StartsWith("Reply came from server -> ")).Select(l => l.Substring(26)));
+			Camera view = Obj("Viewport Camera").GetComponent<Camera>();
+			Assert.Equal(new Rect(0.25f, 0.25f, 0.5f, 0.5f), view.rect);
+			Assert.Equal(0.5f, view.orthographicSize, 3);
+
+			late = true;
+			Engine.Log.Clear();
+			Run("load Examples");
+			Assert.True(Until("Request timeout"));
+			Assert.StartsWith("Time: 3.", Engine.Log[Engine.Log.IndexOf("Request timeout") - 1]);
+			Assert.True(RunUntil(() => lateAnswered));
+			Run("wait 0.1");
+			Assert.DoesNotContain("earth", Engine.Log);
 		} finally {
 			HttpClient.DefaultProxy = before;
 			proxy.Stop();
 		}
-		Assert.Equal("earth", Engine.Log[Engine.Log.IndexOf("Success") + 1]);
-		Assert.Equal(new[] { "Hello", "Hello again!", "Goodbye" }, Engine.Log.Where(l => l.StartsWith("Reply came from server -> ")).Select(l => l.Substring(26)));
-		Camera view = Obj("Viewport Camera").GetComponent<Camera>();
-		Assert.Equal(new Rect(0.25f, 0.25f, 0.5f, 0.5f), view.rect);
-		Assert.Equal(0.5f, view.orthographicSize, 3);
 	}
 
-	// A proxied GET: the big picture is answered at once, the stream is cut short; a websocket (CONNECT, then the upgrade) echoes.
-	static void Answer(TcpClient client) {
+	static volatile bool lateAnswered;
+
+	// A proxied GET: the big picture is answered at once (late: after 5 s), the stream is cut short; a websocket (CONNECT, then the upgrade) echoes.
+	static void Answer(TcpClient client, bool late) {
 		using (client) {
 			NetworkStream s = client.GetStream();
 			string head = Head(s);
@@ -312,9 +325,15 @@ public class OnlineTests : Harness {
 				byte[] buffer = new byte[1024];
 				for (WebSocketReceiveResult r; (r = ws.ReceiveAsync(buffer, default).Result).MessageType == WebSocketMessageType.Text; )
 					ws.SendAsync(new ArraySegment<byte>(buffer, 0, r.Count), WebSocketMessageType.Text, true, default).Wait();
-			} else if (head.Contains("earth-huge.png"))
-				Write(s, "HTTP/1.1 200 OK\r\nContent-Length: 5\r\n\r\nearth");
-			else
+			} else if (head.Contains("earth-huge.png")) {
+				if (late)
+					Thread.Sleep(5000);
+				try {
+					Write(s, "HTTP/1.1 200 OK\r\nContent-Length: 5\r\n\r\nearth");
+				} finally {
+					lateAnswered = late;
+				}
+			} else
 				Write(s, "HTTP/1.1 200 OK\r\nContent-Length: 1000\r\n\r\ntick");
 		}
 	}

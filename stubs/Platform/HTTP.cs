@@ -32,7 +32,7 @@ namespace HTTP {
 		public Exception exception { get { return error; } }
 		public Response response { get { return answer; } }
 
-		// Runs on a worker thread; on failure (a timeout too) response stays null and exception says why.
+		// Runs on a worker thread; past the timeout it ends done with response and exception both null; on any other failure exception says why.
 		public void Send() {
 			done = false;
 			error = null;
@@ -52,7 +52,7 @@ namespace HTTP {
 							answer = new Response(bytes);
 						}
 					} catch (OperationCanceledException) when (timer.IsCancellationRequested) {
-						throw new TimeoutException("The request timed out after " + timeout + " s.");
+						// timed out: response and exception stay null
 					}
 				}
 			} catch (Exception e) {
