@@ -296,7 +296,7 @@ public class OnlineTests : Harness {
 			Engine.Log.Clear();
 			Run("load Examples");
 			Assert.True(Until("Request timeout"));
-			Assert.StartsWith("Time: 3.", Engine.Log[Engine.Log.IndexOf("Request timeout") - 1]);
+			Assert.Matches(@"^Time: (2\.9|3\.)\d*s$", Engine.Log[Engine.Log.IndexOf("Request timeout") - 1]);   // the 3 s timer may end a hair early
 			Assert.True(RunUntil(() => lateAnswered));
 			Run("wait 0.1");
 			Assert.DoesNotContain("earth", Engine.Log);
